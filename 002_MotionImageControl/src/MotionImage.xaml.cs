@@ -106,8 +106,7 @@ namespace MotionImageControl
             {
                 return;
             }
-            var h_file_判別 = new ファイル判別(P_S_Path);
-            if (h_file_判別.Is_Movie(P_S_Path))
+            if (ファイル判別.Is_Movie(P_S_Path))
             {
                 ImgMovie.Source = BF_スライス作成(P_S_Path, TimeSpan.FromSeconds(glb_dt_time));
 

@@ -33,7 +33,7 @@ namespace MotionImageControl
             FileType = type;
         }
 
-        private bool Is_Image(string file_name)
+        public static bool Is_Image(string file_name)
         {
             bool bl = false;
 
@@ -63,7 +63,7 @@ namespace MotionImageControl
         /// <summary>
         /// This is public so callers can test for movies without reading FileType.
         /// </summary>
-        public bool Is_Movie(string file_name)
+        public static bool Is_Movie(string file_name)
         {
             bool bl = false;
 
@@ -91,7 +91,7 @@ namespace MotionImageControl
             return bl;
         }
 
-        private bool Is_Music(string file_name)
+        public static bool Is_Music(string file_name)
         {
             bool bl = false;
 

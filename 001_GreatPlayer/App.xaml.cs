@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace GreatPlayer
+{
+    public partial class App : Application
+    {
+    }
+}

@@ -8,17 +8,19 @@ using Xunit;
 namespace GreatPlayer.Tests
 {
     /// <summary>
-    /// Gives every test a fresh, empty ApplicationData folder (XDG_CONFIG_HOME on Linux).
+    /// Gives every test a fresh, empty ApplicationData folder (XDG_CONFIG_HOME on Linux) inside a
+    /// temp folder of its own, which is deleted afterwards.
     /// </summary>
-    public abstract class DatabaseTest
+    public abstract class DatabaseTest : IDisposable
     {
-        protected readonly string AppData;
+        protected readonly string Root;
 
         protected DatabaseTest()
         {
-            AppData = Path.Combine(Path.GetTempPath(), "gp-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(AppData);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", AppData);
+            Root = Path.Combine(Path.GetTempPath(), "gp-tests-" + Guid.NewGuid().ToString("N"));
+            string appData = Path.Combine(Root, "appdata");
+            Directory.CreateDirectory(appData);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", appData);
         }
 
         protected string DbFile => Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\GreatPlayer\\GreatPlayer.db";
@@ -29,6 +31,12 @@ namespace GreatPlayer.Tests
             cn.Open();
             using var cmd = new SQLiteCommand(sql, cn);
             return Convert.ToInt64(cmd.ExecuteScalar());
+        }
+
+        public void Dispose()
+        {
+            SQLiteConnection.ClearAllPools();
+            Directory.Delete(Root, true);
         }
     }
 }

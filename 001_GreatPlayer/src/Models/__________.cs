@@ -31,8 +31,16 @@ namespace GreatPlayer.Models
         /// SettingsのDBテーブル作成 must stay among the steps: it is the only place that seeds the
         /// settings row (volume 50, background 0) on first run.
         /// </summary>
-        public 全てのテーブルの作成()
+        public 全てのテーブルの作成() : this(true)
         {
+        }
+
+        /// <summary>
+        /// DB操作 passes false: it uses the settings methods alone, without the create steps.
+        /// </summary>
+        internal 全てのテーブルの作成(bool 全テーブル作成)
+        {
+            if (!全テーブル作成) return;
             //デフォルトの作成
             SettingsのDBテーブル作成();
             ResumeのDBテーブル作成();

@@ -158,5 +158,25 @@ namespace GreatPlayer.Models
                 I_Order = pt.I_Order                
             };
         }
+
+        /// <summary>
+        /// The way back, field by field; implicit, so a row can be added to a list of items.
+        /// </summary>
+        public static implicit operator フォトズテーブル(一行の要素 x)
+        {
+#pragma warning disable CS0618
+            return new フォトズテーブル()
+            {
+                S_RegisterDateTime = x.S_RegisterDateTime,
+                S_Path = x.FilePath,
+                S_Alias = x.FileName,
+                S_Keyword = x.メモ,
+                I_Heart = x.お気に入り度,
+                MyHeart = x.ハート,
+                MyColor = x.MyColor,
+                I_Order = x.I_Order
+            };
+#pragma warning restore CS0618
+        }
     }
 }

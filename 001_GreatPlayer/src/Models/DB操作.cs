@@ -33,6 +33,14 @@ namespace GreatPlayer.Models
         }
 
         /// <summary>
+        /// The keyword memo of that file, from キーワードテーブル.
+        /// </summary>
+        public string メモの内容(string path)
+        {
+            return new キーワードテーブル().GetKeywords(path);
+        }
+
+        /// <summary>
         /// Moves a playlist's items (its key is their tRegisterDateTime) to another theme.
         /// </summary>
         public void DB更新Photos(int targetDB, string 登録日時)

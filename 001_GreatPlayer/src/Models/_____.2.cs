@@ -8,11 +8,9 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
 using System.Diagnostics;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using System.Windows.Shapes;
 using System.Windows.Controls;
 using Point = System.Windows.Point;
-using iTunesLib;
 
 namespace GreatPlayer.Models
 {

@@ -1,5 +1,4 @@
 using GreatPlayer.Models;
-using GreatPlayer.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Data;

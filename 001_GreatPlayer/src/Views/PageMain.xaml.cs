@@ -16,7 +16,6 @@ using System.Windows.Forms;
 using System.Windows.Documents;
 using System.Collections;
 using System.Runtime.CompilerServices;
-using nVLC;
 using System.Windows.Input.StylusPlugIns;
 using Microsoft.Win32;
 using System.Security.Cryptography;

@@ -133,13 +133,13 @@ namespace GreatPlayer.Views
         public void MyDispose()
         {
             SafeDispose(m_player);
-            while (m_player != null) { }
+            m_player = null;
 
             SafeDispose(m_media);
-            while (m_media != null) { }
+            m_media = null;
 
             SafeDispose(m_factory);
-            while (m_factory != null) { }
+            m_factory = null;
         }
 
         private void メニューを表示にする()

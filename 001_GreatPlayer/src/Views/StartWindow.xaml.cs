@@ -886,8 +886,8 @@ namespace GreatPlayer.Views
             Application.Current.Properties["今の音量"] = new DB操作().GetDB各項目().Volume;
             Application.Current.Properties["今の壁紙"] = new DB操作().GetDB各項目().Background;
 
-            Application.Current.Properties["ジョイステックの使用"] = new DB2操作().GetDB各項目().IntJoyStick == 1;
-            Application.Current.Properties["iTunesの自動登録"] = new DB2操作().GetDB各項目().IntITunesAuto == 1;
+            Application.Current.Properties["ジョイスティックの使用可能の設定"] = new DB2操作().GetDB各項目().IntJoyStick == 1;
+            Application.Current.Properties["iTunesへの自動登録の設定"] = new DB2操作().GetDB各項目().IntITunesAuto == 1;
             Application.Current.Properties["Ctrl自動非表示"] = new DB2操作().GetDB各項目().IntBtmCtrlAuto == 1;
             Application.Current.Properties["全画面表示状態"] = false;
 
@@ -940,8 +940,6 @@ namespace GreatPlayer.Views
             Application.Current.Properties["お気に入り度の設定"] = false;
             Application.Current.Properties["プレイリストタブが選択されているか"] = true;
 
-            Application.Current.Properties["ジョイスティックの使用可能の設定"] = true;
-            Application.Current.Properties["iTunesへの自動登録の設定"] = true;
             Application.Current.Properties["S_右1"] = false;
             Application.Current.Properties["S_右10"] = false;
             Application.Current.Properties["S_左1"] = false;

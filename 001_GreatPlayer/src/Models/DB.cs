@@ -27,12 +27,7 @@ namespace GreatPlayer.Models
         /// </summary>
         public IEnumerable<フォトズテーブル> プレイリストの一覧を得る(string 登録日時)
         {
-            return SQLite実行.読む(db_file, "select " + 表示テーブル.列 + " from TblPhotos where tRegisterDateTime = @p0 order by iOrder;", data =>
-            {
-                フォトズテーブル item = new フォトズテーブル();
-                item.行を読む(data);
-                return item;
-            }, 登録日時);
+            return SQLite実行.読む(db_file, "select " + 表示テーブル.列 + " from TblPhotos where tRegisterDateTime = @p0 order by iOrder;", 表示テーブル.読む<フォトズテーブル>, 登録日時);
         }
     }
 }

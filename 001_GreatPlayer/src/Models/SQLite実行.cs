@@ -17,12 +17,27 @@ namespace GreatPlayer.Models
 
         internal static void 書く(string db_file, string query, params object[] values)
         {
+            書く(db_file, query, new List<object[]>() { values });
+        }
+
+        /// <summary>
+        /// The statement once for each set of values, in one transaction.
+        /// </summary>
+        internal static void 書く(string db_file, string query, IEnumerable<object[]> rows)
+        {
             using (SQLiteConnection cn = new SQLiteConnection("Data Source=" + db_file))
             {
                 cn.Open();
-                using (SQLiteCommand cmd = コマンド(cn, query, values))
+                using (SQLiteTransaction sqlTransaction = cn.BeginTransaction())
                 {
-                    cmd.ExecuteNonQuery();
+                    foreach (object[] values in rows)
+                    {
+                        using (SQLiteCommand cmd = コマンド(cn, query, values))
+                        {
+                            cmd.ExecuteNonQuery();
+                        }
+                    }
+                    sqlTransaction.Commit();
                 }
             }
         }

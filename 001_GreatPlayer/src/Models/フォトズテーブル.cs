@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 
@@ -25,26 +24,7 @@ namespace GreatPlayer.Models
         /// </summary>
         public void アイテムの追加(List<フォトズテーブル> items)
         {
-            using (SQLiteConnection cn = new SQLiteConnection("Data Source=" + SQLite実行.GreatPlayerDB))
-            {
-                cn.Open();
-                using (SQLiteTransaction sqlTransaction = cn.BeginTransaction())
-                {
-                    foreach (フォトズテーブル item in items)
-                    {
-                        using (SQLiteCommand cmd = new SQLiteCommand("insert into TblPhotos (" + 列 + ") values (" + 値 + ");", cn))
-                        {
-                            object[] values = item.行の値();
-                            for (int i = 0; i < values.Length; i++)
-                            {
-                                cmd.Parameters.AddWithValue("@p" + i, values[i]);
-                            }
-                            cmd.ExecuteNonQuery();
-                        }
-                    }
-                    sqlTransaction.Commit();
-                }
-            }
+            SQLite実行.書く(SQLite実行.GreatPlayerDB, "insert into TblPhotos (" + 列 + ") values (" + 値 + ");", items.Select(x => x.行の値()));
         }
 
         /// <summary>
@@ -186,12 +166,7 @@ namespace GreatPlayer.Models
 
         private List<フォトズテーブル> 読む(string query, params object[] values)
         {
-            return SQLite実行.読む(SQLite実行.GreatPlayerDB, query, data =>
-            {
-                フォトズテーブル item = new フォトズテーブル();
-                item.行を読む(data);
-                return item;
-            }, values);
+            return SQLite実行.読む(SQLite実行.GreatPlayerDB, query, 表示テーブル.読む<フォトズテーブル>, values);
         }
     }
 }

@@ -13,12 +13,7 @@ namespace GreatPlayer.Models
 
         public IEnumerable<プレイリスツテーブル> プレイリストの一覧を得る(int targetDB)
         {
-            return SQLite実行.読む(SQLite実行.GreatPlayerDB, "select " + 列 + " from TblPlaylists where iTargetDB = @p0 order by iOrder;", data =>
-            {
-                プレイリスツテーブル item = new プレイリスツテーブル();
-                item.行を読む(data);
-                return item;
-            }, targetDB);
+            return SQLite実行.読む(SQLite実行.GreatPlayerDB, "select " + 列 + " from TblPlaylists where iTargetDB = @p0 order by iOrder;", 表示テーブル.読む<プレイリスツテーブル>, targetDB);
         }
 
         /// <summary>

@@ -47,6 +47,16 @@ namespace GreatPlayer.Models
         }
 
         /// <summary>
+        /// A new row of type T read from data, for SQLite実行.読む.
+        /// </summary>
+        internal static T 読む<T>(SQLiteDataReader data) where T : 表示テーブル, new()
+        {
+            T item = new T();
+            item.行を読む(data);
+            return item;
+        }
+
+        /// <summary>
         /// Reads a row selected as "select 列" (or select * on a table laid out as TblPlayInfo).
         /// </summary>
         internal void 行を読む(SQLiteDataReader data)

@@ -69,7 +69,7 @@ namespace GreatPlayer.Tests
             Write("TalbeDex_Video_Library", "insert into TblMemo values ('/t/1.mkv', 'one', 'beach');");
 
             var playlist = (プレイリスツテーブル)(Playlist)new DBV().大プレイリストの全文().Single();
-            Assert.Equal(("f1", "Trips"), (playlist.S_RegisterDateTime, playlist.S_Alias));
+            Assert.Equal(("f1", "Trips", 1), (playlist.S_RegisterDateTime, playlist.S_Alias, playlist.I_Heart));
             var items = new DBV().カスタムの全文().Select(x => (フォトズテーブル)x).ToList();
             Assert.Equal(new[] { ("f1", "/t/1.mkv", "one", 0, 1, "00:02:00"), ("f1", "/t/2.mkv", "two", 1, 0, "00:01:00") },
                          items.Select(i => (i.S_RegisterDateTime, i.S_Path, i.S_Alias, i.I_Order, i.I_Heart, i.S_PlayLength)));

@@ -15,16 +15,18 @@ namespace GreatPlayer.Tests
         }
 
         [Fact]
-        public void PlaylistItemsListInOrderAndAreUpdatedDeletedAndCleanedPerPlaylist()
+        public void PlaylistItemsOfEveryThemeListInOrderAndAreUpdatedDeletedOneRowAtATimeAndCleanedPerPlaylist()
         {
             var photos = new フォトズテーブル();
-            photos.アイテムの追加(new[] { Item(0, "k1", "/b.mp4", 1), Item(0, "k1", "/a.mp4", 0), Item(0, "k2", "/a.mp4", 0) }.ToList());
-            photos.アイテムの追加(Item(1, "k3", "/c.mp4", 0));
+            photos.アイテムの追加(new[] { Item(0, "k1", "/b.mp4", 1), Item(0, "k1", "/a.mp4", 0), Item(0, "k2", "/a.mp4", 0), Item(0, "k2", "/a.mp4", 1) }.ToList());
+            photos.アイテムの追加(Item(50, "k3", "/c.mp4", 0));
 
             Assert.Equal(new[] { "/a.mp4", "/b.mp4" }, photos.フォトズの一覧を得る(0, "k1").Select(x => x.S_Path));
             Assert.Equal(new[] { "/a.mp4", "/b.mp4" }, photos.プレイリスト名からフォトズの一覧を得る("k1").Select(x => x.S_Path));
             Assert.True(photos.既に登録されている(0, "/b.mp4"));
-            Assert.False(photos.既に登録されている(1, "/b.mp4"));
+            Assert.False(photos.既に登録されている(50, "/b.mp4"));
+            Assert.True(photos.既に登録されている(0, "/c.mp4"));
+            Assert.Equal(new[] { "/c.mp4" }, photos.フォトズの一覧を得る(0, "k3").Select(x => x.S_Path));
 
             var played = Item(0, "other", "/a.mp4", 9);
             played.I_PlayCount = 4;
@@ -35,6 +37,7 @@ namespace GreatPlayer.Tests
 
             photos.アイテムの削除(Item(0, "k1", "/a.mp4", 0));
             Assert.Equal(new[] { "/b.mp4" }, photos.フォトズの一覧を得る(0, "k1").Select(x => x.S_Path));
+            photos.アイテムの削除(Item(0, "k2", "/a.mp4", 0));
             Assert.Single(photos.フォトズの一覧を得る(0, "k2"));
 
             photos.アイテムのごみ掃除("k1");
@@ -123,7 +126,7 @@ namespace GreatPlayer.Tests
         {
             new フォトズテーブル().アイテムの追加(Item(0, "k1", "/a.mp4", 0));
             new DB操作().DB更新Photos(2, "k1");
-            Assert.Empty(new フォトズテーブル().フォトズの一覧を得る(0, "k1"));
+            Assert.Equal(2, new フォトズテーブル().フォトズの一覧を得る(0, "k1").Single().I_TargetDB);
             Assert.Single(new フォトズテーブル().フォトズの一覧を得る(2, "k1"));
         }
     }

@@ -11,11 +11,12 @@ namespace GreatPlayer.Models
         public string P_Name { get; set; }
         public string Title { get; set; }
         public int Number { get; set; }
+        public int Heart { get; set; }
         public SolidColorBrush Color { get; set; }
 
         public static explicit operator Playlist(大マイプレイリスト x)
         {
-            return new Playlist() { P_Name = x.マイフォルダID, Title = x.マイフォルダName, Number = x.大順番 };
+            return new Playlist() { P_Name = x.マイフォルダID, Title = x.マイフォルダName, Number = x.大順番, Heart = x.大ハート };
         }
     }
 
@@ -43,8 +44,8 @@ namespace GreatPlayer.Models
             LstPlaylistTheme = new List<PlaylistTheme>()
             {
                 new PlaylistTheme() { ITargetDB = 0, STheme = "テーマ1" },
-                new PlaylistTheme() { ITargetDB = 1, STheme = "テーマ2" },
-                new PlaylistTheme() { ITargetDB = 2, STheme = "テーマ3" }
+                new PlaylistTheme() { ITargetDB = 50, STheme = "テーマ2" },
+                new PlaylistTheme() { ITargetDB = 51, STheme = "テーマ3" }
             };
         }
     }

@@ -174,6 +174,10 @@ namespace GreatPlayer.Models
                 I_Heart = x.お気に入り度,
                 MyHeart = x.ハート,
                 MyColor = x.MyColor,
+                I_ColorA = x.MyColor.Color.A,
+                I_ColorR = x.MyColor.Color.R,
+                I_ColorG = x.MyColor.Color.G,
+                I_ColorB = x.MyColor.Color.B,
                 I_Order = x.I_Order
             };
 #pragma warning restore CS0618

@@ -23,7 +23,7 @@ namespace GreatPlayer.Models
         /// auto-properties don't.
         /// </summary>
         public int I_PlaylistsNo { get; set; } = 0;//I_PlaylistsNo：無印と落書帳で使う同じ番号のKey表示
-        public int I_Order { get; set; } = 0;//ソートしたらOrderを入れ替えるイメージ
+        public int I_Order { get { return _I_Order; } set { _I_Order = value; OnPropertyChanged("I_Order"); } }//ソートしたらOrderを入れ替えるイメージ
 
         public string S_Path { get { return _S_Path; } set { _S_Path = value; OnPropertyChanged("S_Path"); } }//popmenuの削除ボタン実行で変更する必要あり：置き換えではなく削除と置き換え
         public string S_ParentName { get; set; } = "";
@@ -110,6 +110,7 @@ namespace GreatPlayer.Models
         /// </summary>
         private int _I_ColorA = 255;
         private int _I_Heart;
+        private int _I_Order;
 
 
     }

@@ -8,7 +8,8 @@ namespace GreatPlayer.Models
     /// <summary>
     /// The items of the playlists (TblPhotos, made by 全てのテーブルの作成): an item's
     /// tRegisterDateTime is its playlist's key, iTargetDB its theme and iOrder its place in the list.
-    /// A path's heart is kept on every row of that path.
+    /// A path's heart is kept on every row of that path. A targetDB of 0 asked of the methods below
+    /// means every store, as the page's 全プレイリスト表示(0) does.
     /// </summary>
     public class フォトズテーブル : 表示テーブル
     {
@@ -28,11 +29,13 @@ namespace GreatPlayer.Models
         }
 
         /// <summary>
-        /// Deletes the row of that item: the same playlist key and path.
+        /// Deletes one row of that item: the same playlist key and path. A path twice in a playlist
+        /// keeps its other row.
         /// </summary>
         public void アイテムの削除(フォトズテーブル item)
         {
-            書く("delete from TblPhotos where tRegisterDateTime = @p0 and tPath = @p1;", item.S_RegisterDateTime, item.S_Path);
+            書く("delete from TblPhotos where rowid = (select rowid from TblPhotos where tRegisterDateTime = @p0 and tPath = @p1 limit 1);",
+                 item.S_RegisterDateTime, item.S_Path);
         }
 
         /// <summary>
@@ -40,13 +43,13 @@ namespace GreatPlayer.Models
         /// </summary>
         public void アイテムの更新(int targetDB, フォトズテーブル item)
         {
-            書く("update TblPhotos set tPlayDateTime = @p0, iPlayCount = @p1 where iTargetDB = @p2 and tPath = @p3;",
+            書く("update TblPhotos set tPlayDateTime = @p0, iPlayCount = @p1 where (@p2 = 0 or iTargetDB = @p2) and tPath = @p3;",
                  item.S_PlayDateTime, item.I_PlayCount, targetDB, item.S_Path);
         }
 
         public bool 既に登録されている(int targetDB, string path)
         {
-            return 読む("select " + 列 + " from TblPhotos where iTargetDB = @p0 and tPath = @p1;", targetDB, path).Count > 0;
+            return 読む("select " + 列 + " from TblPhotos where (@p0 = 0 or iTargetDB = @p0) and tPath = @p1;", targetDB, path).Count > 0;
         }
 
         /// <summary>
@@ -60,7 +63,7 @@ namespace GreatPlayer.Models
         public ObservableCollection<フォトズテーブル> フォトズの一覧を得る(int targetDB, string 登録日時)
         {
             return new ObservableCollection<フォトズテーブル>(
-                読む("select " + 列 + " from TblPhotos where iTargetDB = @p0 and tRegisterDateTime = @p1 order by iOrder;", targetDB, 登録日時));
+                読む("select " + 列 + " from TblPhotos where (@p0 = 0 or iTargetDB = @p0) and tRegisterDateTime = @p1 order by iOrder;", targetDB, 登録日時));
         }
 
         public IEnumerable<フォトズテーブル> プレイリスト名からフォトズの一覧を得る(string 登録日時)
@@ -96,7 +99,7 @@ namespace GreatPlayer.Models
 
         public List<フォトズテーブル> ハートが付いたフォトズの一覧を得る(int targetDB)
         {
-            return 読む("select " + 列 + " from TblPhotos where iTargetDB = @p0 and iHeart = 1;", targetDB);
+            return 読む("select " + 列 + " from TblPhotos where (@p0 = 0 or iTargetDB = @p0) and iHeart = 1;", targetDB);
         }
 
         public フォトズテーブル フォトズテーブルの全コピー(フォトズテーブル item)

@@ -49,7 +49,7 @@ namespace GreatPlayer.Models
 
         public static explicit operator プレイリスツテーブル(Playlist x)
         {
-            return new プレイリスツテーブル() { S_RegisterDateTime = x.P_Name, S_Alias = x.Title, I_Order = x.Number };
+            return new プレイリスツテーブル() { S_RegisterDateTime = x.P_Name, S_Alias = x.Title, I_Order = x.Number, I_Heart = x.Heart };
         }
     }
 }

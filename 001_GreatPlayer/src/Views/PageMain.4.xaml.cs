@@ -74,8 +74,8 @@ namespace GreatPlayer.Views
         //全データの削除
         void 全データの削除(object obj, RoutedEventArgs e)
         {
-            // Theme tables 0, 1 and 2 are cleared one by one; a fourth theme would need its own
-            // call here and in キーワード以外の全データの削除.
+            // Stores 0, 1 and 2 are cleared one by one, then the store of each theme in cmbテーマ;
+            // キーワード以外の全データの削除 does the same.
             new プレイリスツテーブル().プレイリスツテーブルの全削除(0);
             new プレイリスツテーブル().プレイリスツテーブルの全削除(1);
             new プレイリスツテーブル().プレイリスツテーブルの全削除(2);
@@ -87,6 +87,11 @@ namespace GreatPlayer.Views
             new フォトズテーブル().フォトズテーブルの全削除(0);
             new フォトズテーブル().フォトズテーブルの全削除(1);
             new フォトズテーブル().フォトズテーブルの全削除(2);
+            foreach (PlaylistTheme theme in cmbテーマ.Items)
+            {
+                new プレイリスツテーブル().プレイリスツテーブルの全削除(theme.ITargetDB);
+                new フォトズテーブル().フォトズテーブルの全削除(theme.ITargetDB);
+            }
 
             表示要素.Clear();
             new 再生情報テーブル().テーブルの全削除();
@@ -110,6 +115,11 @@ namespace GreatPlayer.Views
             new フォトズテーブル().フォトズテーブルの全削除(0);
             new フォトズテーブル().フォトズテーブルの全削除(1);
             new フォトズテーブル().フォトズテーブルの全削除(2);
+            foreach (PlaylistTheme theme in cmbテーマ.Items)
+            {
+                new プレイリスツテーブル().プレイリスツテーブルの全削除(theme.ITargetDB);
+                new フォトズテーブル().フォトズテーブルの全削除(theme.ITargetDB);
+            }
 
             表示要素.Clear();
             new 再生情報テーブル().テーブルの全削除();

@@ -806,6 +806,8 @@ public partial class PageMain : Page
 				S_Path = foto.S_Path,
 				S_Alias = System.IO.Path.GetFileName(foto.S_Path),
 				MyColor = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(255, 0, 0, 0)),
+				I_ColorA = foto.I_ColorA, I_ColorR = foto.I_ColorR, I_ColorG = foto.I_ColorG, I_ColorB = foto.I_ColorB,
+				I_TargetDB = foto.I_TargetDB,
 				I_Heart = foto.I_Heart,
 				S_Keyword = foto.S_Keyword,
 

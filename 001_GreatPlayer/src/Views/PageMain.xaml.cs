@@ -325,10 +325,7 @@ namespace GreatPlayer.Views
 			表示要素.Clear();
 			プレイリスツリスト.RemoveAt(idx);
 			プレイリスツの全保存();
-			if (プレイリスツリスト.Count == 0)
-			{
-				選択インデックス = -1;
-			}
+			選択インデックス = -1;
 		}
 
 		/// <summary>

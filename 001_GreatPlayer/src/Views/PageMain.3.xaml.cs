@@ -397,8 +397,9 @@ private void OutputMP3_Click(object sender, System.Windows.RoutedEventArgs e)
  PgbToMP3.Value = 0;
  DoEvents();
  Kazu = 0;
- // Tagging numbers every item, skipped ones included, so after a skip the names here can differ
- // from those written above, and TagLib.File.Create can throw on a missing file.
+ // Tagging and the iTunes loop skip and number the items as the conversion did, so they open
+ // the names written above.
+ List.RemoveAll(item => !フィルター通過(item.FilePath));
  foreach (var item in List)
  {
   Kazu++;
@@ -409,7 +410,7 @@ private void OutputMP3_Click(object sender, System.Windows.RoutedEventArgs e)
   file2.Tag.AlbumArtists = new string[] { プレイリスト名 };
   file2.Tag.Album = "[MP3]" + プレイリスト名;
   file2.Tag.Track = (uint)Kazu;
-  // TrackCount is the full list size, including filtered-out items.
+  // TrackCount is the number of converted files.
   file2.Tag.TrackCount = (uint)List.Count;
   file2.Save();
   PgbToMP3.Value++;

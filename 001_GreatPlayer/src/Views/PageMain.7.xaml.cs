@@ -213,9 +213,7 @@ public partial class PageMain : Page
 			{
 				// Full-width spaces are turned into normal spaces so they also separate words.
 				s = s.Replace('　', ' ');
-				// Two spaces in a row give an empty word, and every alias contains the empty
-				// string, so such input lists every row.
-				Words = s.Split(' ').ToList();
+				Words = s.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).ToList();
 			}
 
 			var qq = new フォトズテーブル().フォトズテーブルの全取得().Select(a => a);
@@ -381,7 +379,7 @@ public partial class PageMain : Page
 			if (s != null)
 			{
 				s = s.Replace('　', ' ');
-				Words = s.Split(' ').ToList();
+				Words = s.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).ToList();
 			}
 
 			var ss = new キーワードテーブル().全文().Select(a => a);

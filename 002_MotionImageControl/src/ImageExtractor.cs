@@ -14,7 +14,7 @@ namespace MotionImageControl
     {
         // ffmpeg.exeのパスを指定して下さい
         private static readonly string FfmpegPath = "DLL\\ffmpeg.exe";
-        private static readonly string FfprobePath = "DLL\\ffprobe.exe";
+        public static readonly string FfprobePath = "DLL\\ffprobe.exe";
 
         /// <summary>
         /// プロセスのパイプを使って動画中から指定した時間の画像を抽出して返します

@@ -29,10 +29,10 @@ namespace GreatPlayer.Tests
         }
 
         [Fact]
-        public void MovieLengthIsReadInMillisecondsAndMusicGivesZero()
+        public void MatroskaAndMusicLengthsAreReadInMilliseconds()
         {
-            Assert.InRange(new FFなんとか(Make("clip.mp4", "testsrc=size=64x48:rate=10")).再生時間, 2900, 3100);
-            Assert.Equal(0, new FFなんとか(Make("tone.wav", "sine")).再生時間);
+            Assert.InRange(new FFなんとか(Make("clip.mkv", "testsrc=size=64x48:rate=10")).再生時間, 2900, 3100);
+            Assert.InRange(new FFなんとか(Make("tone.mp3", "sine")).再生時間, 2900, 3100);
         }
     }
 }

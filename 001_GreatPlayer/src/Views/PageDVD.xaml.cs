@@ -70,6 +70,9 @@ namespace GreatPlayer.Views
             // The timer is stopped while flags are handled and restarted at the end, so a slow
             // handler such as the PDF launch cannot overlap with the next tick.
             MyKeyTimer.Stop();
+            // Keys act here only while the window shows this page; otherwise the file player's
+            // timer takes them.
+            if (Application.Current.MainWindow.Content != this) { MyKeyTimer.Start(); return; }
             
 
             
@@ -623,11 +626,24 @@ namespace GreatPlayer.Views
         // マウスドラッグやマウス移動でメニュー表示
         private void マウスを動かすとメニュー表示()
         {
+            if (!(Application.Current.Properties["Ctrl自動非表示"] is true) || !IsVisible) { return; }
+            // The screen position, since the video is a native window that WPF gets no mouse
+            // moves from.
+            マウスの位置X = System.Windows.Forms.Control.MousePosition.X;
+            マウスの位置Y = System.Windows.Forms.Control.MousePosition.Y;
+            マウスの移動 = マウスの位置X != マウスの位置OldX || マウスの位置Y != マウスの位置OldY;
+            マウスの位置OldX = マウスの位置X;
+            マウスの位置OldY = マウスの位置Y;
+            if (マウスの移動) { メニューを表示にする(); }
         }
 
         // マウスの位置によってメニューの表示非表示
         private void マウスの位置によってメニューの表示非表示()
         {
+            if (!(Application.Current.Properties["Ctrl自動非表示"] is true) || !IsVisible) { return; }
+            Point p = MainGrid.PointFromScreen(new Point(マウスの位置X, マウスの位置Y));
+            if (p.X >= 0 && p.X <= MainGrid.ActualWidth && p.Y >= MainGrid.ActualHeight - 80.0 && p.Y <= MainGrid.ActualHeight) { メニューを表示にする(); }
+            else { メニューを非表示にする(); }
         }
 
         public void Btn画面最大化_Click(object sender, RoutedEventArgs e)

@@ -154,10 +154,23 @@ namespace GreatPlayer.Views
 
         private void マウスを動かすとメニュー表示()
         {
+            if (!(Application.Current.Properties["Ctrl自動非表示"] is true) || !IsVisible) { return; }
+            // The screen position, since the video panel is a WinForms window that WPF gets no
+            // mouse moves from.
+            マウスの位置X = System.Windows.Forms.Control.MousePosition.X;
+            マウスの位置Y = System.Windows.Forms.Control.MousePosition.Y;
+            マウスの移動 = マウスの位置X != マウスの位置OldX || マウスの位置Y != マウスの位置OldY;
+            マウスの位置OldX = マウスの位置X;
+            マウスの位置OldY = マウスの位置Y;
+            if (マウスの移動) { メニューを表示にする(); }
         }
 
         private void マウスの位置によってメニューの表示非表示()
         {
+            if (!(Application.Current.Properties["Ctrl自動非表示"] is true) || !IsVisible) { return; }
+            Point p = MainGrid.PointFromScreen(new Point(マウスの位置X, マウスの位置Y));
+            if (p.X >= 0 && p.X <= MainGrid.ActualWidth && p.Y >= MainGrid.ActualHeight - G_コントロールの高さ && p.Y <= MainGrid.ActualHeight) { メニューを表示にする(); }
+            else { メニューを非表示にする(); }
         }
         private void MenuTimerXY_Tick(object sender, EventArgs e)
         {
@@ -545,6 +558,8 @@ namespace GreatPlayer.Views
         private void キータイマー動作(object sender, EventArgs e)
         {
             MyKeyTimer.Stop();
+            // While the window shows the DVD page, that page's own key timer takes the keys.
+            if (Application.Current.MainWindow.Content is PageDVD) { MyKeyTimer.Start(); return; }
 
             if ((bool)Application.Current.Properties["S_ESC"])
             {
@@ -1878,11 +1893,8 @@ namespace GreatPlayer.Views
             }
             else
             {
-                // Stepping back past the start clamps to 0 with the flag set, so no seek or
-                // resume-save runs for the clamp.
-                flg進捗バー自動操作中 = true;
+                // Stepping back past the start clamps to 0 and seeks there like any other step.
                 Sld進捗.Value = 0;
-                flg進捗バー自動操作中 = false;
             }
         }
 
@@ -1897,9 +1909,7 @@ namespace GreatPlayer.Views
             }
             else
             {
-                flg進捗バー自動操作中 = true;
                 Sld進捗.Value = 0;
-                flg進捗バー自動操作中 = false;
             }
         }
 

@@ -44,5 +44,13 @@ namespace GreatPlayer.Tests
             history.テーブルの全削除();
             Assert.Empty(history.最近再生されたTOP100の取得());
         }
+
+        [Fact]
+        public void FirstPlayOnAFreshDatabaseMakesTheHistoryTable()
+        {
+            var history = new 再生情報テーブル();
+            history.再生しました("/media/a.mp4");
+            Assert.Equal(1, history.Get再生回数("/media/a.mp4"));
+        }
     }
 }

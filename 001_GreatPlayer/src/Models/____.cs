@@ -266,6 +266,7 @@ namespace GreatPlayer.Models
         /// </summary>
         public void 再生しました(string fullPath)
         {
+            再生情報テーブルの作成();
             if (!Exist(fullPath))
             {
                 項目の追加(fullPath);
@@ -356,6 +357,10 @@ namespace GreatPlayer.Models
         /// </summary>
         private void 再生情報テーブルの作成()
         {
+            if (!Directory.Exists(db_folder_GP))
+            {
+                Directory.CreateDirectory(db_folder_GP);
+            }
             using (SQLiteConnection cn = new SQLiteConnection("Data Source=" + db_file_GP))
             using (SQLiteCommand cmd = cn.CreateCommand())
             {
@@ -364,10 +369,6 @@ namespace GreatPlayer.Models
                 {
                     cn.Close();
                     return;
-                }
-                if (!Directory.Exists(db_folder_GP))
-                {
-                    Directory.CreateDirectory(db_folder_GP);
                 }
                 cmd.CommandText = "create table TblPlayInfo (" +
                                   "iTargetDB          INTEGER" +

@@ -56,7 +56,11 @@ namespace GreatPlayer.Models
             BitmapSource retBitmap;
 
 
-            System.Drawing.Bitmap 連結サムネイルBitmap = 連結サムネイルを保存するBitmap(d);
+            using System.Drawing.Bitmap 連結サムネイルBitmap = 連結サムネイルを保存するBitmap(d);
+            if (連結サムネイルBitmap == null)
+            {
+                return null;
+            }
             using (System.IO.MemoryStream 取り出しメモリーストリーム = new System.IO.MemoryStream())
             {
                 連結サムネイルBitmap.Save(取り出しメモリーストリーム, System.Drawing.Imaging.ImageFormat.Bmp); // bitmapImage_CMで使える形式で取り出し用メモリーストリームに読み出す。
@@ -108,6 +112,7 @@ namespace GreatPlayer.Models
                 // leaves a blank tile rather than aborting the strip.
                 bitmap = new System.Drawing.Bitmap(1, 1);
             }
+            process.Dispose();
 
             return bitmap;
         }
@@ -181,13 +186,17 @@ namespace GreatPlayer.Models
             // to skip an opening black frame; the other tiles are spaced by duration divided by
             // the tile count.
             System.Drawing.Bitmap 最初のサムネイルBitmap = new 動画サムネイル().Get動画サムネイルBitmap(d.FilePath, 経過秒数);
+            if (最初のサムネイルBitmap == null)
+            {
+                return null;
+            }
             using (最初のサムネイルBitmap)
             {
                 int 新サイズ1 = 横サイズ;
                 // Strip height keeps the first frame's aspect ratio at 160 pixels wide, e.g. a
                 // 1920x1080 frame gives 90, and every later tile is squeezed to that size.
                 int 新サイズ2 = (int)(最初のサムネイルBitmap.Height * ((double)横サイズ / (double)最初のサムネイルBitmap.Width));
-                System.Drawing.Bitmap 画像を結合するBitmap = new System.Drawing.Bitmap(新サイズ1 * myサムネイルのタイプ.横個数, 新サイズ2);
+                using System.Drawing.Bitmap 画像を結合するBitmap = new System.Drawing.Bitmap(新サイズ1 * myサムネイルのタイプ.横個数, 新サイズ2);
 
                 using (System.Drawing.Graphics grD = System.Drawing.Graphics.FromImage(画像を結合するBitmap))
                 {
@@ -195,7 +204,7 @@ namespace GreatPlayer.Models
                     for (int i = 1; i < 横個数; i++)
                     {
                         //画像の表示を行う
-                        using (System.Drawing.Bitmap bCM = new 動画サムネイル().Get動画サムネイルBitmap(d.FilePath, (int)dnow * i)) //サムネイル化したいファイル名と切り出し位置
+                        using (System.Drawing.Bitmap bCM = new 動画サムネイル().Get動画サムネイルBitmap(d.FilePath, (int)(dnow * i))) //サムネイル化したいファイル名と切り出し位置
                         {
                             grD.DrawImage(bCM, 新サイズ1 * i, 0, 新サイズ1, 新サイズ2); //必要ならサイズ変更
                         }
@@ -214,7 +223,7 @@ namespace GreatPlayer.Models
 
 
                 }
-                // A clone is returned because the drawing bitmap stays in use by the save above;
+                // A clone is returned because the drawing bitmap is disposed on leaving this block;
                 // the caller owns the clone.
                 return (System.Drawing.Bitmap)画像を結合するBitmap.Clone();
             }

@@ -78,9 +78,8 @@ namespace GreatPlayer.Models
         public ObservableCollection<検索候補表示行> 検索候補表示群AND(string h_検索文字列)
         {
 
-            // Scans the whole tree on each call, and an inaccessible subfolder throws out of the
-            // whole search.
-            string[] fullPathArray = System.IO.Directory.GetFiles(検索対象フォルダ, "*.*", System.IO.SearchOption.AllDirectories);
+            // Scans the whole tree on each call; a folder the user cannot open is skipped.
+            string[] fullPathArray = フォルダ以下のファイル(検索対象フォルダ).ToArray();
             ObservableCollection<検索候補表示行> 新フィルタ = new ObservableCollection<検索候補表示行>();
             List<検索候補表示行> List1 = new List<検索候補表示行>(); //検索候補表示行に同じ
 
@@ -125,6 +124,18 @@ namespace GreatPlayer.Models
 
             return 新フィルタ;
 
+        }
+
+        static IEnumerable<string> フォルダ以下のファイル(string folder)
+        {
+            try
+            {
+                return Directory.GetFiles(folder).Concat(Directory.GetDirectories(folder).SelectMany(フォルダ以下のファイル)).ToList();
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return Enumerable.Empty<string>();
+            }
         }
 
 

@@ -45,6 +45,7 @@ public class DataGridDragDropBehavior : Behavior<DataGrid>
         AssociatedObject.Drop -= OnDrop;
         AssociatedObject.Loaded -= OnLoaded;
         AssociatedObject.AllowDrop = false;
+        if (scrollViewer != null) scrollViewer.PreviewMouseWheel -= OnPreviewMouseWheel;
     }
 
     private void OnLoaded(object? sender, RoutedEventArgs e)
@@ -55,10 +56,10 @@ public class DataGridDragDropBehavior : Behavior<DataGrid>
         scrollViewer = FindAncestor<ScrollViewer>(AssociatedObject);
         if (scrollViewer != null)
         {
-            // Each Loaded resets the view to the top-left and hooks the wheel again. A control
-            // that loads twice therefore gets two wheel handlers.
+            // Each Loaded resets the view to the top-left and hooks the wheel again, once.
             scrollViewer.ScrollToVerticalOffset(0);
             scrollViewer.ScrollToHorizontalOffset(0);
+            scrollViewer.PreviewMouseWheel -= OnPreviewMouseWheel;
             scrollViewer.PreviewMouseWheel += OnPreviewMouseWheel;
         }
         AssociatedObject.AllowDrop = true;  // Loadedイベントで再設定
@@ -139,10 +140,9 @@ public class DataGridDragDropBehavior : Behavior<DataGrid>
 
         Point p = e.GetPosition((IInputElement)sender);
 
-        Window owner = Window.GetWindow((DependencyObject)sender);
-        // The start point is stored in screen coordinates so it can be compared with
-        // GetScreenPosition in OnPreviewMouseMove.
-        startPoint = owner.PointToScreen(p);
+        // The start point is stored in screen coordinates so it can be compared with the
+        // pointer's screen position in OnPreviewMouseMove.
+        startPoint = AssociatedObject.PointToScreen(p);
     }
 
     private void OnPreviewMouseMove(object? sender, MouseEventArgs e)
@@ -150,9 +150,7 @@ public class DataGridDragDropBehavior : Behavior<DataGrid>
         if ((bool)Application.Current.Properties["OnDropエスケープ"]) return;
         if (e.LeftButton == MouseButtonState.Pressed)
         {
-            // This is the grid's own screen origin, not the pointer position, so diff measures the
-            // press point against the grid's top-left corner.
-            Point currentPosition = GetScreenPosition(AssociatedObject);
+            Point currentPosition = AssociatedObject.PointToScreen(e.GetPosition(AssociatedObject));
             Vector diff = startPoint - currentPosition;
 
             Console.WriteLine($"Current Position: {currentPosition}, Start Position: {startPoint}, Diff: {diff}");
@@ -241,7 +239,7 @@ public class DataGridDragDropBehavior : Behavior<DataGrid>
                         items.RemoveAt(removedIdx);
                         items.Insert(targetIdx, droppedData);
 
-                        Console.WriteLine("Item moved from {removeIndex} to {targetIndex}");
+                        Console.WriteLine($"Item moved from {removedIdx} to {targetIdx}");
 
                         // The type is matched by its full name as a string. Renaming that model
                         // type silently stops the page callback and the save.

@@ -43,6 +43,7 @@ public class ListViewDragDropBehavior : Behavior<ListView>
         AssociatedObject.Drop -= OnDrop;
         AssociatedObject.Loaded -= OnLoaded;
         AssociatedObject.AllowDrop = false;
+        if (scrollViewer != null) scrollViewer.PreviewMouseWheel -= OnPreviewMouseWheel;
     }
 
     private void OnLoaded(object? sender, RoutedEventArgs e)
@@ -52,6 +53,7 @@ public class ListViewDragDropBehavior : Behavior<ListView>
         {
             scrollViewer.ScrollToVerticalOffset(0);
             scrollViewer.ScrollToHorizontalOffset(0);
+            scrollViewer.PreviewMouseWheel -= OnPreviewMouseWheel;
             scrollViewer.PreviewMouseWheel += OnPreviewMouseWheel;
         }
         // Attaching can happen before the list is loaded, so AllowDrop is set again here.
@@ -85,8 +87,7 @@ public class ListViewDragDropBehavior : Behavior<ListView>
     }
     private Point GetScreenPosition(UIElement element)
     {
-        // Returns (0,0) for null or for an element that is not in a window. A drag can then start
-        // as soon as the start point is more than the minimum distance from the origin.
+        // Returns (0,0) for null or for an element that is not in a window.
         if (element == null) return new Point(0, 0);
 
         try
@@ -112,17 +113,16 @@ public class ListViewDragDropBehavior : Behavior<ListView>
     private void OnPreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
     {
         Point p = e.GetPosition((IInputElement)sender);
-        Window owner = Window.GetWindow((DependencyObject)sender);
-        // The start point is stored in screen coordinates to match GetScreenPosition in
-        // OnPreviewMouseMove.
-        startPoint = owner.PointToScreen(p);
+        // The start point is stored in screen coordinates to match the pointer's screen position
+        // in OnPreviewMouseMove.
+        startPoint = AssociatedObject.PointToScreen(p);
     }
 
     private void OnPreviewMouseMove(object sender, MouseEventArgs e)
     {
         if (e.LeftButton == MouseButtonState.Pressed)
         {
-            Point currentPosition = GetScreenPosition(AssociatedObject);
+            Point currentPosition = AssociatedObject.PointToScreen(e.GetPosition(AssociatedObject));
             Vector diff = startPoint - currentPosition;
 
             Console.WriteLine($"Current Position: {currentPosition}, Start Position: {startPoint}, Diff: {diff}");

@@ -204,7 +204,7 @@ namespace MotionImageControl
                         RedirectStandardError = false
                     };
 
-                    Process p = Process.Start(si);
+                    using Process p = Process.Start(si);
 
                     Image image = Image.FromStream(p.StandardOutput.BaseStream);
 

@@ -211,7 +211,7 @@ namespace MotionImageControl
 
         public static BitmapSource CreateBitmapSource(string filePath)
         {
-            System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(filePath);
+            using System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(filePath);
 
             using (Stream stream = new MemoryStream())
             {
@@ -226,8 +226,9 @@ namespace MotionImageControl
 
         public static BitmapFrame CreateImage(string filename)
         {
-            FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
-            var bf4 = System.Windows.Media.Imaging.BitmapFrame.Create(fs);
+            // OnLoad decodes the frame now, before the stream is closed.
+            using FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
+            var bf4 = System.Windows.Media.Imaging.BitmapFrame.Create(fs, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
             fs.Close();
             return bf4;
         }

@@ -64,8 +64,8 @@ namespace MotionImageControl
         public BitmapFrame MakeSourceImage(string 入力ファイル名, TimeSpan 開始秒数)
         {
             ImageExtractor image_extractor = new ImageExtractor();
-            Image image_1 = image_extractor.ExtractImageByPipe(入力ファイル名, 開始秒数);
-            Bitmap bitmap_1 = new System.Drawing.Bitmap(image_1);
+            using Image image_1 = image_extractor.ExtractImageByPipe(入力ファイル名, 開始秒数);
+            using Bitmap bitmap_1 = new System.Drawing.Bitmap(image_1);
 
             using (System.IO.Stream stream = new System.IO.MemoryStream())
             {
@@ -91,8 +91,8 @@ namespace MotionImageControl
         public BitmapFrame MakeSourceImageFull(string 入力ファイル名, TimeSpan 開始秒数)
         {
             ImageExtractor image_extractor = new ImageExtractor();
-            Image image_1 = image_extractor.ExtractImageByPipeFull(入力ファイル名, 開始秒数);
-            Bitmap bitmap_1 = new System.Drawing.Bitmap(image_1);
+            using Image image_1 = image_extractor.ExtractImageByPipeFull(入力ファイル名, 開始秒数);
+            using Bitmap bitmap_1 = new System.Drawing.Bitmap(image_1);
 
             using (System.IO.Stream stream = new System.IO.MemoryStream())
             {

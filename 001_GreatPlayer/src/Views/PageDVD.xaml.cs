@@ -88,10 +88,10 @@ namespace GreatPlayer.Views
             if ((bool)System.Windows.Application.Current.Properties["S_CSB"] == true) { this.Btn10秒前へ_Click(null, null); }
             if ((bool)System.Windows.Application.Current.Properties["S_CSF"] == true) { this.Btn10秒後ろへ_Click(null, null); }
             if ((bool)System.Windows.Application.Current.Properties["S_CSG"] == true)
-            { if (Sld再生速度.Value - 0.1 <= 2.5) Sld再生速度.Value = Sld再生速度.Value + 0.1; }
+            { if (Sld再生速度.Value + 0.1 <= 2.5) Sld再生速度.Value = Sld再生速度.Value + 0.1; }
             if ((bool)System.Windows.Application.Current.Properties["S_CSN"] == true) { this.Sld再生速度.Value = 1.0; }
             if ((bool)System.Windows.Application.Current.Properties["S_CSS"] == true)
-            { if (Sld再生速度.Value + 0.1 >= 0.1) Sld再生速度.Value = Sld再生速度.Value - 0.1; }
+            { if (Sld再生速度.Value - 0.1 >= 0.1) Sld再生速度.Value = Sld再生速度.Value - 0.1; }
             if ((bool)System.Windows.Application.Current.Properties["S_CS"] == true) { this.Btn停止_Click(null, null); }
 
             if ((bool)System.Windows.Application.Current.Properties["S_F7"] == true) { this.Btn消音_Click(null, null); }
@@ -239,11 +239,15 @@ namespace GreatPlayer.Views
             else if ((mediaPlayer == null) || (mediaPlayer.State == VLCState.Stopped))
             {   // ストリーム冒頭から
                 // A stopped or missing player always gets a fresh MediaPlayer and Media from the
-                // selected drive letter; an empty selection gives the path ":\".
+                // selected drive letter; an empty selection gives the path ":\". The old player is
+                // released once the view shows the new one, and the player keeps its own hold on
+                // the media.
                 Core.Initialize();
+                MediaPlayer 前のプレイヤー = mediaPlayer;
                 mediaPlayer = new MediaPlayer(libVLC);
                 player.MediaPlayer = mediaPlayer;
-                Media media = new Media(libVLC, CmbDVD選択.Text + ":\\", FromType.FromPath);
+                前のプレイヤー?.Dispose();
+                using Media media = new Media(libVLC, CmbDVD選択.Text + ":\\", FromType.FromPath);
                 mediaPlayer.Media = media;
 
                 // Read right after the media is set, Length is normally not yet known, so MyLength
@@ -412,7 +416,7 @@ namespace GreatPlayer.Views
 
 
         // DVDメニューボタンイベント
-        private void BtnDVDメニュー_Click(object sender, RoutedEventArgs e)
+        private async void BtnDVDメニュー_Click(object sender, RoutedEventArgs e)
         {
             if (mediaPlayer == null)
             {
@@ -421,21 +425,22 @@ namespace GreatPlayer.Views
 
             // ストリーム冒頭から
             DVD_Stop();
-            // A new player replaces the old one without disposing it, and the VideoView is pointed
-            // at the new one so the picture follows it.
+            // A new player replaces the old one, which is released once the VideoView is pointed at
+            // the new one so the picture follows it.
+            MediaPlayer 前のプレイヤー = mediaPlayer;
             mediaPlayer = new MediaPlayer(libVLC);
             player.MediaPlayer = mediaPlayer;
+            前のプレイヤー.Dispose();
             // The ":dvd-menu" option makes LibVLC open the disc at its menu instead of the first
             // title; the path is the combo box letter plus ":\", so "D" becomes "D:\".
-            Media media = new Media(libVLC, CmbDVD選択.Text + ":\\", FromType.FromPath, ":dvd-menu");
+            using Media media = new Media(libVLC, CmbDVD選択.Text + ":\\", FromType.FromPath, ":dvd-menu");
             mediaPlayer.Media = media;
 
             mediaPlayer.Mute = MyMute;
             mediaPlayer?.Play();
-            // This busy-waits on the UI thread until playback begins; no timer tick or input is
-            // handled meanwhile, and if the disc never reaches the playing state the page stays
-            // frozen.
-            do { } while (!mediaPlayer.IsPlaying);
+            // Waits without holding the UI thread until playback begins; a disc that fails to open,
+            // or a stop meanwhile, ends the wait.
+            while (!mediaPlayer.IsPlaying && mediaPlayer.State != VLCState.Error && mediaPlayer.State != VLCState.Ended && mediaPlayer.State != VLCState.Stopped) { await System.Threading.Tasks.Task.Delay(50); }
             // The chapter skips run only once the player reports playing, because chapter
             // navigation on the disc has no effect before then.
             mediaPlayer?.PreviousChapter(); mediaPlayer?.NextChapter();

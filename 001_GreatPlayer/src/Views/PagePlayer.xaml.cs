@@ -418,6 +418,8 @@ namespace GreatPlayer.Views
             MPUのPanel.BackColor = System.Drawing.Color.Black;
             Myhost.Child = MPUのPanel;
 
+            // The previous file's preview player is released before the new one is made.
+            SafeDispose(MPU_player);
             MPU_player = m_factory.CreatePlayer<IDiskPlayer>(); //for MPU
             // The preview shares the main player's factory and media object instead of opening the
             // file again.
@@ -427,9 +429,8 @@ namespace GreatPlayer.Views
             MPU_media.Events.DurationChanged += this.Events_DurationChanged;
             MPU_media.Events.StateChanged += this.Events_StateChanged;
 
-            // Because this handler is the main one, the preview reaching its end runs the same
-            // end-of-media logic as the main player.
-            MPU_player.Events.MediaEnded += Events_MediaEnded;
+            // The preview reaching its end just stops; the end-of-media logic is the main
+            // player's alone.
 
 
             MPU_player.Open(MPU_media);
@@ -522,8 +523,11 @@ namespace GreatPlayer.Views
             // Pausing before Open keeps the old media from playing on while the new one is
             // attached.
             m_player.Pause();
+            IMediaFromFile 前のメディア = m_media;
             m_media = m_factory.CreateMedia<IMediaFromFile>(今の再生項目);
             m_player.Open(m_media);
+            // The players keep their own hold on the media they play.
+            SafeDispose(前のメディア);
             // This local shadows the field. The slider value is what gets stored and applied.
             int 今の音量 = (int)Sld音量.Value;
             Application.Current.Properties["今の音量"] = 今の音量;
@@ -1119,9 +1123,9 @@ namespace GreatPlayer.Views
             //ジャンプしたときの強制記録
             位置を記録する();
 
+            // A drag in progress stays one until DragCompleted, so position events do not pull
+            // the thumb back meanwhile.
             m_player.Position = (float)this.Sld進捗.Value;
-
-            m_isDrag = false;
         }
 
 

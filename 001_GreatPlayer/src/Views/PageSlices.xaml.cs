@@ -76,7 +76,7 @@ namespace GreatPlayer.Views
 
                     // Any fractional part of the second is dropped for the seek, while the file
                     // name and D_Time keep the double value.
-                    System.Drawing.Bitmap bmp = Get動画サムネイルBitmap(target.S_Path, (int)経過秒数);
+                    using System.Drawing.Bitmap bmp = Get動画サムネイルBitmap(target.S_Path, (int)経過秒数);
 
                     string filepath1 = Path.GetFileNameWithoutExtension(target.S_Path) + "_" + 経過秒数.ToString() + ".jpg";
 
@@ -117,7 +117,8 @@ namespace GreatPlayer.Views
                     }));
                 }
             }
-            catch { }
+            // A cancellation goes on to the caller; any other error ends the loop quietly.
+            catch (Exception ex) when (!(ex is OperationCanceledException)) { }
 
             // 最初のアイテムを取得して画面内に表示する
             if (LVSlices.Items.Count > 0)
@@ -172,6 +173,7 @@ namespace GreatPlayer.Views
                 // get an image.
                 bm = new System.Drawing.Bitmap(1, 1);
             }
+            proc.Dispose();
 
             return bm;
         }
@@ -229,6 +231,7 @@ namespace GreatPlayer.Views
             _isRunning = true;
             _cancellationTokenSource = new CancellationTokenSource();
             var token = _cancellationTokenSource.Token;
+            var この実行 = _cancellationTokenSource;
 
             try
             {
@@ -239,13 +242,17 @@ namespace GreatPlayer.Views
             }
             finally
             {
-                _isRunning = false;
-                try
+                // A newer run may have started meanwhile; its state is left alone.
+                if (_cancellationTokenSource == この実行)
                 {
-                    _cancellationTokenSource.Dispose();
-                    _cancellationTokenSource = null;
+                    _isRunning = false;
+                    try
+                    {
+                        _cancellationTokenSource.Dispose();
+                        _cancellationTokenSource = null;
+                    }
+                    catch { }
                 }
-                catch { }
             }
         }
 

@@ -814,6 +814,7 @@ async Task タスクが終わっていなければ終了させるP()
             // wait above.
             if (TestPlaylists.SelectedIndex == -1)
             {
+                チェンジフラグTestPlaylists = false;
                 return;
             }
 
@@ -1090,7 +1091,7 @@ async Task タスクが終わっていなければ終了させるP()
                             TestListView.ScrollIntoView(新要素行[0]);
                         }
                     }));
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext());
             }
             catch (OperationCanceledException ex)
             {
@@ -1261,7 +1262,7 @@ async Task タスクが終わっていなければ終了させるP()
                         }
                     }));
 
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext());
             }
             catch (OperationCanceledException ex)
             {

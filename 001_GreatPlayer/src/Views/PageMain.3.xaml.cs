@@ -222,9 +222,13 @@ private void MP3出力する(System.Object sender, System.Windows.RoutedEventArg
  int Kazu = SeltectedIndex;
  if (フィルター通過(p.FilePath))
  {
- // Kazu is raised even when the filter rejects the file, because ++ sits inside the call only when
- // the filter passes; otherwise Kazu stays at the 0-based index.
  ファイル変換(++Kazu, p, プレイリスト名);
+ }
+ else
+ {
+ // A file the filter rejects is not converted, so there is nothing to tag or register.
+ Cursor = System.Windows.Input.Cursors.Arrow;
+ return;
  }
  DoEvents();
  PgbToMP3.Value = 0;
@@ -286,6 +290,8 @@ private IITUserPlaylist Get新プレイリスト(string 新プレイリストの
   MessageBox.Show("新プレイリストの作成に失敗しました");
   return null;
  }
+ // The helpers catch their own errors and give null, which is a failure too.
+ if (Wtbl1 == null) { MessageBox.Show("新プレイリストの作成に失敗しました"); }
  return Wtbl1;            
 }
 
@@ -773,14 +779,14 @@ private System.Windows.Controls.ListViewItem GetPhotosItem(int index)
  return TestListView.ItemContainerGenerator.ContainerFromIndex(index) as System.Windows.Controls.ListViewItem;
 }
 
-private System.Windows.Controls.DataGridCell GetPhotosItemDG(int index)
+private System.Windows.Controls.DataGridRow GetPhotosItemDG(int index)
 {
  if (DG1.ItemContainerGenerator.Status != System.Windows.Controls.Primitives.GeneratorStatus.ContainersGenerated)
  {
   return null;
  }
 
- return DG1.ItemContainerGenerator.ContainerFromIndex(index) as System.Windows.Controls.DataGridCell;
+ return DG1.ItemContainerGenerator.ContainerFromIndex(index) as System.Windows.Controls.DataGridRow;
 }
 
 private bool GetMouseTarget(System.Windows.Media.Visual theTarget, GetPosition position)
@@ -800,7 +806,7 @@ private bool GetMouseTarget(System.Windows.Media.Visual theTarget, GetPosition p
 
 private bool GetMouseTargetDG(System.Windows.Media.Visual theTarget, GetPosition position)
 {
- if (theTarget == null || theTarget.GetType() != typeof(System.Windows.Controls.DataGridCell))
+ if (theTarget == null || theTarget.GetType() != typeof(System.Windows.Controls.DataGridRow))
  {
   return false;
  }

@@ -499,16 +499,15 @@ namespace GreatPlayer.Views
             ObservableCollection<一行の要素> 結果 = new ObservableCollection<一行の要素>();
             ObservableCollection<一行の要素> work3 = new ObservableCollection<一行の要素>();
             List<ファイル> list = new List<ファイル>();
-            // Each keyword is matched against the whole search string as one substring, not word
-            // by word: "cat dog" finds only memos that contain "cat dog" exactly, full-width space
-            // included.
-            検索文字列.Split(new[] { " ", "　" }, StringSplitOptions.RemoveEmptyEntries);
+            // The words of the search string, split at half- and full-width spaces, must all be in
+            // the memo: "cat dog" finds a memo with "dog" and "cat" anywhere in it.
+            string[] 検索語 = 検索文字列.Split(new[] { " ", "　" }, StringSplitOptions.RemoveEmptyEntries);
 
             foreach (ファイル item in new キーワードテーブル().全文())
             {
                 // The match is case-sensitive and ordinal to the current culture, so "Cat" does
                 // not find "cat".
-                if (item.メモ.IndexOf(検索文字列) >= 0)
+                if (検索語.All(語 => item.メモ.IndexOf(語) >= 0))
                 {
                     if (File.Exists(item.パス))
                     {

@@ -22,6 +22,7 @@ namespace GreatPlayer.Views {
                 Application.Current.Properties["CURSOR"] = Cursors.Wait;
                 // Every imported playlist gets target 0 and a heart icon chosen from I_Heart, and
                 // it is also written to the database for the current target.
+                var 取り込んだプレイリスト = new List<Models.プレイリスツテーブル>();
                 foreach (Models.Playlist _play in new Models.DB().プレイリストの一覧を得る()) {
                     Models.プレイリスツテーブル obj1 = (Models.プレイリスツテーブル)_play;
                     obj1.I_TargetDB = 0;
@@ -41,13 +42,12 @@ namespace GreatPlayer.Views {
                     obj1.MyColor = _play.Color;
 
                     プレイリスツリスト.Add(obj1);
+                    取り込んだプレイリスト.Add(obj1);
                     new Models.プレイリスツテーブル().プレイリスツアイテムの追加(ターゲットDB, obj1);
                 }
                 var data = new List<Models.フォトズテーブル>();
-                // Items are gathered for every playlist in the list, including ones that were
-                // there before the import, so older playlists can have their items added a second
-                // time.
-                foreach (Models.プレイリスツテーブル obj2 in プレイリスツリスト) {
+                // Items are gathered only for the playlists this import brought in.
+                foreach (Models.プレイリスツテーブル obj2 in 取り込んだプレイリスト) {
                     foreach (Models.フォトズテーブル obj3 in new Models.DB().プレイリストの一覧を得る(obj2.S_RegisterDateTime)) {
                         data.Add(obj3);
                     }
@@ -170,7 +170,8 @@ namespace GreatPlayer.Views {
         private IEnumerable<string> 差分の一覧です(IEnumerable<string> in_ファイル一覧) {
             var フォルダの一覧 = プレイリストのフォルダの一覧です( in_ファイル一覧 );
             var ファイルの一覧 = new List<string>();
-            foreach (var フォルダ in フォルダの一覧) {
+            // A folder that no longer exists has nothing to add.
+            foreach (var フォルダ in フォルダの一覧.Where( Directory.Exists )) {
                 ファイルの一覧.AddRange( Directory.GetFiles( フォルダ ) );
             }
             // Folders can repeat files already seen, so duplicates are removed before comparing

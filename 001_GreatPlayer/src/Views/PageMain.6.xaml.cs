@@ -130,8 +130,8 @@ namespace GreatPlayer.Views {
             new プレイリスツテーブル().登録日時の表現を統一する();
             var 最近追加された曲リスト = new フォトズテーブル().最近追加された曲の取得();
             // Starts at the smaller of 30 and the list size. The count is decremented after each
-            // add and the loop stops only once it drops below zero. So 40 songs yield 31 items,
-            // while 5 songs yield all 5 because the list runs out first.
+            // add and the loop stops once it reaches zero. So 40 songs yield 30 items, while 5
+            // songs yield all 5.
             int フォトズカウンタ = 30;
             if (最近追加された曲リスト.Count < 30) {
                 フォトズカウンタ = 最近追加された曲リスト.Count;
@@ -139,7 +139,7 @@ namespace GreatPlayer.Views {
             foreach (フォトズテーブル フォトズ引数 in 最近追加された曲リスト) {
                 フォトズテーブルの読み込み.Add(フォトズ引数);
                 フォトズカウンタ -= 1;
-                if (フォトズカウンタ < 0) {
+                if (フォトズカウンタ <= 0) {
                     break;
                 }
             }
@@ -294,8 +294,9 @@ namespace GreatPlayer.Views {
 
         public void DG1_Drop(object sender, DragEventArgs e) {
             this.一行の要素の全保存();
-            // rowIndex is the row pressed when the drag started, not the drop target.
-            if (rowIndex != -1) {
+            // rowIndex is the row pressed when the drag started, not the drop target; after a
+            // delete it may lie past the end.
+            if (rowIndex != -1 && rowIndex < this.スライス要素.Count) {
                 var 変更内容 = this.スライス要素[rowIndex];
                 if (this.スライス要素.Count > 0) {
                     // The scroll is deferred through BeginInvoke so it runs after the grid has
@@ -603,6 +604,7 @@ namespace GreatPlayer.Views {
                 S_Alias = フォトズ.S_Alias,
                 S_Path = フォトズ.S_Path,
                 S_RegisterDateTime = フォトズ.S_RegisterDateTime,
+                S_Keyword = フォトズ.S_Keyword,
                 I_ColorA = フォトズ.I_ColorA,
                 I_ColorR = フォトズ.I_ColorR,
                 I_ColorG = フォトズ.I_ColorG,
@@ -635,6 +637,7 @@ namespace GreatPlayer.Views {
                 S_Alias = フォトズ.S_Alias,
                 S_Path = フォトズ.S_Path,
                 S_RegisterDateTime = フォトズ.S_RegisterDateTime,
+                S_Keyword = フォトズ.S_Keyword,
                 I_ColorA = フォトズ.I_ColorA,
                 I_ColorR = フォトズ.I_ColorR,
                 I_ColorG = フォトズ.I_ColorG,

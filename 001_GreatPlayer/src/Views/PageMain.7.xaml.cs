@@ -316,7 +316,7 @@ public partial class PageMain : Page
 						TestListView.ScrollIntoView(新要素行[0]);
 					}
 				}));
-			});
+			}, TaskScheduler.FromCurrentSynchronizationContext());
 		}
 		catch (OperationCanceledException)
 		{
@@ -501,7 +501,7 @@ public partial class PageMain : Page
 						TestListView.ScrollIntoView(新要素行[0]);
 					}
 				}));
-			});
+			}, TaskScheduler.FromCurrentSynchronizationContext());
 		}
 		catch (OperationCanceledException)
 		{
@@ -737,7 +737,7 @@ public partial class PageMain : Page
 						TestListView.ScrollIntoView(新要素行[0]);
 					}
 				}));
-			});
+			}, TaskScheduler.FromCurrentSynchronizationContext());
 		}
 		catch (OperationCanceledException)
 		{

@@ -45,7 +45,7 @@ namespace GreatPlayer.Views
             });
             // This runs however the task ends: finished, cancelled or faulted. It clears the task
             // fields and returns the list to its first row.
-            タスクK.ContinueWith(表示完了フラグの立ち下げ);
+            タスクK.ContinueWith(表示完了フラグの立ち下げ, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         /// <summary>
@@ -148,6 +148,8 @@ namespace GreatPlayer.Views
                 }
                 catch
                 {
+                    // A row that fails ends the whole load, so it is not left running untracked.
+                    トークンソースK?.Cancel();
                     トークンソースK = null;
                     タスクK = null;
                 }

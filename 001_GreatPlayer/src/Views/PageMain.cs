@@ -55,7 +55,7 @@ namespace GreatPlayer.Views
             mi33.Click += プレイリストの新規作成;
             var mi34 = メニュー("プレイリストの削除(_D)", "img削除.ico");
             mi34.Click += プレイリストの削除;
-            var mi35 = メニュー("プレイリストの色の変更(_C)", "imgフォントカラー.png");
+            var mi35 = メニュー("プレイリストの色の変更(_L)", "imgフォントカラー.png");
             mi35.Click += プレイリストの色の変更;
             var mi36 = メニュー("プレイリストの名前の変更(_R)", "imgリネーム.png");
             mi36.Click += プレイリスト名前の変更;
@@ -96,7 +96,7 @@ namespace GreatPlayer.Views
             mi44.Click += フォトの貼り付け;
             var mi45 = メニュー("フォトの削除", "img削除.ico");
             mi45.Click += フォトの削除;
-            var mi46 = メニュー("フォトの色の変更(_C)", "imgフォントカラー.png");
+            var mi46 = メニュー("フォトの色の変更(_L)", "imgフォントカラー.png");
             mi46.Click += フォトの色の変更;
             var mi47 = メニュー("フォトにハートを付ける外す(_H)", "red_Heart.ico");
             mi47.Click += フォトにハートを付ける外す;
@@ -247,8 +247,8 @@ namespace GreatPlayer.Views
         }
         private void プレイリストの歌手名のうたまっぷホームページ(object obj, RoutedEventArgs e)
         {
-            // Reads the alias of the playlist at 選択インデックス, so the index must lie within プレイリスツリスト.
-            // The handler has no guard for an empty list or an out-of-range index.
+            // Reads the alias of the playlist at 選択インデックス; with no playlist chosen it does nothing.
+            if (選択インデックス < 0 || 選択インデックス >= プレイリスツリスト.Count) { return; }
             var 探す歌手名 = プレイリスツリスト[選択インデックス].S_Alias;
             // Process.Start with a URL opens it in the shell's default handler, normally the
             // browser. The URL is built from the alias by SearchUrlFrom歌手名.

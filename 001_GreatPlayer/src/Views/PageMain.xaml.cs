@@ -39,6 +39,7 @@ namespace GreatPlayer.Views
 		private int TestPlaylistsOld = -1;
 		private int rowIndex = -1;
 		private プレイリスツテーブル CopyAreaPlaylist = new プレイリスツテーブル();
+		private bool 切り取ったプレイリスト = false;
 		private int ターゲットDB = 0;
 		private bool flgDispCmb = false;
 		private bool flg_ESC = false;
@@ -329,13 +330,16 @@ namespace GreatPlayer.Views
 		}
 
 		/// <summary>
-		/// Cut copies before deleting; the copy keeps a reference to the row, so the removed
-		/// playlist stays available for paste.
+		/// Cut copies before deleting; the copy keeps the row, so the removed playlist stays
+		/// available for paste.
 		/// </summary>
 		private void プレイリストの切り取り(object sender, RoutedEventArgs e)
 		{
+			if (TestPlaylists.SelectedIndex == -1)
+				return;
 			プレイリストのコピー(sender, e);
 			プレイリストの削除(sender, e);
+			切り取ったプレイリスト = true;
 		}
 
 		private void プレイリストのコピー(object sender, RoutedEventArgs e)
@@ -343,15 +347,14 @@ namespace GreatPlayer.Views
 			if (TestPlaylists.SelectedIndex == -1)
 				return;
 			CopyAreaPlaylist = new プレイリスツテーブル();
-			// This stores the same instance that is in the list, not a copy, so later edits to
-			// that playlist also change what will be pasted.
-			CopyAreaPlaylist = プレイリスツリスト[TestPlaylists.SelectedIndex];
+			CopyAreaPlaylist = (プレイリスツテーブル)プレイリスツリスト[TestPlaylists.SelectedIndex].Clone();
+			切り取ったプレイリスト = false;
 		}
 
 		/// <summary>
-		/// Paste reuses the stored instance and changes its target DB to the current theme, so
-		/// pasting the same copy twice inserts one object twice. The photos registered under its
-		/// register date are also moved to the current target in the database.
+		/// Paste inserts a new row in the current theme. After a cut, the photos registered under
+		/// its register date are moved to the current target in the database; after a copy, the
+		/// pasted playlist gets a register date of its own and a copy of those photos.
 		/// </summary>
 		private void プレイリストの貼り付け(object sender, RoutedEventArgs e)
 		{
@@ -359,9 +362,20 @@ namespace GreatPlayer.Views
 			表示要素.Clear();
 
 			プレイリスツテーブル pc = new プレイリスツテーブル();
-			pc = CopyAreaPlaylist;
+			pc = (プレイリスツテーブル)CopyAreaPlaylist.Clone();
 			pc.I_TargetDB = ターゲットDB;
-			new DB操作().DB更新Photos(ターゲットDB, pc.S_RegisterDateTime);
+			if (切り取ったプレイリスト)
+			{
+				new DB操作().DB更新Photos(ターゲットDB, pc.S_RegisterDateTime);
+				切り取ったプレイリスト = false;
+			}
+			else
+			{
+				pc.S_RegisterDateTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff");
+				List<フォトズテーブル> 写し = new フォトズテーブル().プレイリスト名からフォトズの一覧を得る(CopyAreaPlaylist.S_RegisterDateTime).ToList();
+				写し.ForEach(x => { x.S_RegisterDateTime = pc.S_RegisterDateTime; x.I_TargetDB = ターゲットDB; });
+				new フォトズテーブル().アイテムの追加(写し);
+			}
 			プレイリスツリスト.Insert(0, pc);
 			TestPlaylists.SelectedIndex = 0;
 			選択インデックス = 0;
@@ -472,12 +486,13 @@ namespace GreatPlayer.Views
 			}
 
 			DoEvents();
+			// One running order for single files and folder items alike.
+			int 順番 = 表示要素.Count;
 			foreach (string item in files)
 			{
 				if (File.Exists(item))
 				{
 					// フォトズテーブルは高速処理させた方がいい
-					int i = 表示要素.Count;
 					if (ファイル判別.Is_Movie(item) || ファイル判別.Is_Image(item))
 					{
 						DoEvents();
@@ -490,7 +505,8 @@ namespace GreatPlayer.Views
 							MyColor = Brushes.Black,
 							S_Alias = Path.GetFileName(item),
 							S_Path = item,
-							I_Order = i++
+							S_RegisterDateTime = target.S_RegisterDateTime,
+							I_Order = 順番++
 						});
 #pragma warning restore CS0618 // 型またはメンバーが旧型式です
 					}
@@ -506,7 +522,8 @@ namespace GreatPlayer.Views
 							MyColor = Brushes.Black,
 							S_Alias = Path.GetFileName(item),
 							S_Path = item,
-							I_Order = i++
+							S_RegisterDateTime = target.S_RegisterDateTime,
+							I_Order = 順番++
 						});
 #pragma warning restore CS0618 // 型またはメンバーが旧型式です
 					}
@@ -532,7 +549,6 @@ namespace GreatPlayer.Views
 					});
 
 					{
-						int i = 表示要素.Count;
 						foreach (var f2 in photosTableContents)
 						{
 							if (ファイル判別.Is_Movie(f2.S_Path) || ファイル判別.Is_Image(f2.S_Path))
@@ -542,7 +558,7 @@ namespace GreatPlayer.Views
 								f2.MyHeart = ハートの絵を返す(0);
 								f2.MyColor = Brushes.Black;
 								f2.S_Alias = Path.GetFileName(f2.S_Path);
-								f2.I_Order = i++;
+								f2.I_Order = 順番++;
 								DoEvents();
 								一時的Photos.Add(f2);
 							}
@@ -553,7 +569,7 @@ namespace GreatPlayer.Views
 								f2.MyHeart = ハートの絵を返す(0);
 								f2.MyColor = Brushes.Black;
 								f2.S_Alias = Path.GetFileName(f2.S_Path);
-								f2.I_Order = i++;
+								f2.I_Order = 順番++;
 								DoEvents();
 								一時的Photos.Add(f2);
 							}

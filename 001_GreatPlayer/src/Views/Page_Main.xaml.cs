@@ -199,7 +199,7 @@ namespace GreatPlayer.Views
                             TestListView.ScrollIntoView(新要素行[0]);
                         }
                     }));
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext());
 
             }
             catch (OperationCanceledException)
@@ -358,7 +358,7 @@ namespace GreatPlayer.Views
                             TestListView.ScrollIntoView(新要素行[0]);
                         }
                     }));
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext());
 
 
 
@@ -521,7 +521,7 @@ namespace GreatPlayer.Views
                             TestListView.ScrollIntoView(新要素行[0]);
                         }
                     }));
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext());
 
 
 
@@ -710,7 +710,7 @@ namespace GreatPlayer.Views
                             TestListView.ScrollIntoView(新要素行[0]);
                         }
                     }));
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext());
 
 
 
@@ -923,7 +923,7 @@ namespace GreatPlayer.Views
                             TestListView.ScrollIntoView(新要素行[0]);
                         }
                     }));
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext());
 
 
 
@@ -1031,9 +1031,9 @@ namespace GreatPlayer.Views
             }
 
 
-            // The rows passed to the display step come from mediaFiles, with duplicates removed by
-            // Distinct, which uses the row type's own equality.
-            var 重複なしmediaFiles = mediaFiles.Select(x => x).Distinct();
+            // The rows passed to the display step are those of files that exist, with duplicates
+            // removed by Distinct, which uses the row type's own equality.
+            var 重複なしmediaFiles = 検索リスト.Select(x => x).Distinct();
 
 
             try
@@ -1056,7 +1056,7 @@ namespace GreatPlayer.Views
                     }
                 }, トークンK);
 
-                await タスクK.ContinueWith(表示完了フラグの立ち下げ);
+                await タスクK.ContinueWith(表示完了フラグの立ち下げ, TaskScheduler.FromCurrentSynchronizationContext());
 
             }
             catch (OperationCanceledException)

@@ -101,12 +101,12 @@ namespace GreatPlayer.Views
 
             Navigate(pageMain);
 
-            // The version is packed as Major×1,000,000 + Minor×1,000 + Patch. For example, 1.51.0
-            // gives 1,051,000. Only a strictly greater packed value shows the notice, and each
-            // part must stay below 1,000 for the comparison to order correctly.
+            // The version is packed as Major×1,000,000 + Minor×1,000 + Patch. For example, this
+            // program's 2.5.0 gives 2,005,000. Only a strictly greater packed value shows the
+            // notice, and each part must stay below 1,000 for the comparison to order correctly.
             VersionInfo g = GetVersionInfo();
             long G値 = g.Major * 1000000 + g.Minor * 1000 + g.Patch;
-            if (1051000 < G値)
+            if (2005000 < G値)
             {
                 _ = MessageBox.Show("新作にアップデートしてください", APP_NAME, MessageBoxButton.OK, MessageBoxImage.Warning);
                 _ = Process.Start(@"https://www.vector.co.jp/soft/winnt/art/se523146.html#GreatPlayer%20PRO");
@@ -1017,7 +1017,7 @@ namespace GreatPlayer.Views
 
                 pageDVD.DVD_Stop();   //DVDを停止する。
 
-                pagePlayer.ShowsNavigationUI = true;
+                pageSlices.ShowsNavigationUI = true;
 
                 this.NavigationService.Navigate(pageSlices);
                 // Both sides are typed object, so this is a reference comparison. Slices are

@@ -111,11 +111,8 @@ namespace MotionImageControl
         /// </summary>
         public void ExtractImage2LocalStorage(string inputMoviePath, string outputImagePath, TimeSpan extractTime)
         {
-            var localFolder = outputImagePath;
-            var seekSec = extractTime.TotalSeconds;
-
             // -y overwrites an existing file at outputImagePath.
-            string arguments = $"-y -ss {seekSec} -i \"{inputMoviePath}\" -vframes 1 -f image2 \"{localFolder}\"";
+            string arguments = $"-y -ss {extractTime.TotalSeconds} -i \"{inputMoviePath}\" -vframes 1 -f image2 \"{outputImagePath}\"";
 
             using (Process process = new Process())
             {
@@ -152,9 +149,7 @@ namespace MotionImageControl
                 .Select(x => Task.Run(() =>
                 {
                     var outputImagePath = Path.Combine(outputImageDir, $"{x.No:D4}.jpeg");
-                    var seekSec = x.SeekSec;
-
-                    string arguments = $"-y -ss {seekSec} -i \"{inputMoviePath}\" -vframes 1 -f image2 \"{outputImagePath}\"";
+                    string arguments = $"-y -ss {x.SeekSec} -i \"{inputMoviePath}\" -vframes 1 -f image2 \"{outputImagePath}\"";
 
                     using (Process process = new Process())
                     {
@@ -191,9 +186,7 @@ namespace MotionImageControl
                 .AsOrdered()
                 .Select(x => Task.Run<Image>(() =>
                 {
-                    var seekSec = x.SeekSec;
-
-                    string arguments = string.Format("-loglevel error -ss {0} -i \"{1}\" -vframes 1 -f image2 pipe:1", seekSec, inputMoviePath);
+                    string arguments = string.Format("-loglevel error -ss {0} -i \"{1}\" -vframes 1 -f image2 pipe:1", x.SeekSec, inputMoviePath);
 
                     ProcessStartInfo si = new ProcessStartInfo(FfmpegPath, arguments)
                     {

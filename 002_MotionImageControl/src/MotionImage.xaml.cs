@@ -76,10 +76,10 @@ namespace MotionImageControl
             this.InitializeComponent();
 
             //glb_dt_timer
-            glb_dt_timer.Tick += new EventHandler(Timer_Tick);
+            glb_dt_timer.Tick += Timer_Tick;
 
             //glb_dt_timer_Init
-            glb_dt_timer_Init.Tick += new EventHandler(Timer_Tick_Init);
+            glb_dt_timer_Init.Tick += Timer_Tick_Init;
             glb_dt_timer_Init.Interval = TimeSpan.FromMilliseconds(1);
             glb_dt_timer_Init.Start();
 
@@ -228,9 +228,7 @@ namespace MotionImageControl
         {
             // OnLoad decodes the frame now, before the stream is closed.
             using FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
-            var bf4 = System.Windows.Media.Imaging.BitmapFrame.Create(fs, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
-            fs.Close();
-            return bf4;
+            return BitmapFrame.Create(fs, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
         }
 
         /// <summary>
@@ -257,7 +255,7 @@ namespace MotionImageControl
 
                 if (P_S_Path != "")
                 {
-                    if (Is_exist_thumnail(P_S_Path))
+                    if (Is_exist_thumbnail(P_S_Path))
                     {
                         BitmapSource image = CreateBitmapSource(Get_thumbnail_name(P_S_Path));
                         image.Freeze();
@@ -290,8 +288,6 @@ namespace MotionImageControl
                         // The cache file is written before the draw check below, so a thumbnail is
                         // saved even when drawing is turned off.
                         SaveBitmapSourceToFile(image, file_name);
-
-                        image.Freeze();
 
                         if (!(Boolean)Application.Current.Properties["アイコンを描画する"])
                         {
@@ -340,7 +336,7 @@ namespace MotionImageControl
             }
         }
 
-        bool Is_exist_thumnail(string file_name)
+        bool Is_exist_thumbnail(string file_name)
         {
             return File.Exists(Get_thumbnail_name(file_name));
         }
@@ -352,46 +348,46 @@ namespace MotionImageControl
         /// </summary>
         private string Get_thumbnail_name(string str)
         {
-            int find_pos_1 = str.IndexOf(":");
+            int colon_pos = str.IndexOf(":");
 
-            string str_1 = str.Substring(0, 1);
-            string str_2 = str.Substring(3);
-            if (find_pos_1 > 0)
+            string Drive_letter = str.Substring(0, 1);
+            string Movie_Path = str.Substring(3);
+            if (colon_pos > 0)
             {
                 //ローカルドライブ？
-                str_1 = str.Substring(0, find_pos_1);
-                str_2 = str.Substring(find_pos_1 + 2);
+                Drive_letter = str.Substring(0, colon_pos);
+                Movie_Path = str.Substring(colon_pos + 2);
             }
             if (str.Substring(0, 2) == @"\\")
             {
                 //ネットワークドライブ？
                 str = str.Substring(2);
-                str_1 = "_" + str.Substring(0, str.IndexOf(@"\"));
-                str_2 = str.Substring(str.IndexOf(@"\") + 1);
+                Drive_letter = "_" + str.Substring(0, str.IndexOf(@"\"));
+                Movie_Path = str.Substring(str.IndexOf(@"\") + 1);
 
             }
 
-            string str_3 = str.Substring(str.LastIndexOf(@"\") + 1);
-            str_3 = str_3.Substring(0, str_3.LastIndexOf("."));
+            string movie_File = str.Substring(str.LastIndexOf(@"\") + 1);
+            movie_File = movie_File.Substring(0, movie_File.LastIndexOf("."));
             try
             {
                 // A file with no folder part makes LastIndexOf return -1 and Substring throw, so
                 // the subfolder is left empty.
-                str_2 = str_2.Substring(0, str_2.LastIndexOf(@"\"));
+                Movie_Path = Movie_Path.Substring(0, Movie_Path.LastIndexOf(@"\"));
 
             }
             catch
             {
-                str_2 = "";
+                Movie_Path = "";
             }
 
             System.IO.Directory.CreateDirectory(str_work_area + "\\" +
-                                 str_1 + @"\" + str_2
+                                 Drive_letter + @"\" + Movie_Path
                                 );
 
             return str_work_area + "\\" +
-                                 str_1 + @"\" + str_2 + @"\" +
-                                 str_3 + ".bmp"
+                                 Drive_letter + @"\" + Movie_Path + @"\" +
+                                 movie_File + ".bmp"
                                 ;
         }
 
@@ -415,7 +411,6 @@ namespace MotionImageControl
                         Frames = { bms }
                     };
                     encoder.Save(stream);
-                    stream.Dispose();
                 }
             }
             catch

@@ -32,7 +32,7 @@ namespace MotionImageControl
             {
                 // Freezing lets the image be used from a thread other than the one that created
                 // it.
-                BitmapImage image = new BitmapImage(new System.Uri(h_URL.ToString()));
+                BitmapImage image = new BitmapImage(new System.Uri(h_URL));
                 image.Freeze();
                 return image;
 
@@ -64,12 +64,12 @@ namespace MotionImageControl
         public BitmapFrame MakeSourceImage(string 入力ファイル名, TimeSpan 開始秒数)
         {
             ImageExtractor image_extractor = new ImageExtractor();
-            using Image image_1 = image_extractor.ExtractImageByPipe(入力ファイル名, 開始秒数);
-            using Bitmap bitmap_1 = new System.Drawing.Bitmap(image_1);
+            using Image image = image_extractor.ExtractImageByPipe(入力ファイル名, 開始秒数);
+            using Bitmap bitmap = new Bitmap(image);
 
             using (System.IO.Stream stream = new System.IO.MemoryStream())
             {
-                bitmap_1.Save(stream, System.Drawing.Imaging.ImageFormat.Bmp);
+                bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Bmp);
                 // The stream must be rewound after Save, or BitmapFrame.Create reads from the end
                 // and finds no data.
                 stream.Seek(0, System.IO.SeekOrigin.Begin);
@@ -91,12 +91,12 @@ namespace MotionImageControl
         public BitmapFrame MakeSourceImageFull(string 入力ファイル名, TimeSpan 開始秒数)
         {
             ImageExtractor image_extractor = new ImageExtractor();
-            using Image image_1 = image_extractor.ExtractImageByPipeFull(入力ファイル名, 開始秒数);
-            using Bitmap bitmap_1 = new System.Drawing.Bitmap(image_1);
+            using Image image = image_extractor.ExtractImageByPipeFull(入力ファイル名, 開始秒数);
+            using Bitmap bitmap = new Bitmap(image);
 
             using (System.IO.Stream stream = new System.IO.MemoryStream())
             {
-                bitmap_1.Save(stream, System.Drawing.Imaging.ImageFormat.Bmp);
+                bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Bmp);
                 stream.Seek(0, System.IO.SeekOrigin.Begin);
                 var bf = BitmapFrame.Create(stream, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
                 bf.Freeze();

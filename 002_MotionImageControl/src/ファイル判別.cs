@@ -11,26 +11,22 @@ namespace MotionImageControl
         public string FileType { get; set; } = "";
         public ファイル判別(string inputFile)
         {
-            string type = "";
-
             if (Is_Image(inputFile))
             {
-                type = "Image";
+                FileType = "Image";
             }
             else if (Is_Music(inputFile))
             {
-                type = "Music";
+                FileType = "Music";
             }
             else if (Is_Movie(inputFile))
             {
-                type = "Movie";
+                FileType = "Movie";
             }
             else
             {
-                type = "不明";
+                FileType = "不明";
             }
-
-            FileType = type;
         }
 
         public static bool Is_Image(string file_name)

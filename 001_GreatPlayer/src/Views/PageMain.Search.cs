@@ -25,7 +25,7 @@ using static System.Windows.Media.Brushes;
 namespace GreatPlayer.Views
 {
 	/// <summary>
-	/// Page_Main.xaml の相互作用ロジック
+	/// PageMain.xaml の相互作用ロジック
 	/// </summary>
 	public partial class PageMain : Page
 	{

@@ -739,11 +739,11 @@ namespace GreatPlayer.Views
             roundedValueLeft = 468.0 + roundedValueLeft + 4.0;
 
             //Sld進捗の位置に配置する
-            var Wid = RglActive.Margin.Top;
-            var Rgt = RglActive.Margin.Right;
-            var Btm = RglActive.Margin.Bottom;
+            var Top = RglActive.Margin.Top;
+            var Right = RglActive.Margin.Right;
+            var Bottom = RglActive.Margin.Bottom;
 
-            RglActive.Margin = new Thickness(roundedValueLeft, Wid, Rgt, Btm);
+            RglActive.Margin = new Thickness(roundedValueLeft, Top, Right, Bottom);
 
             //B地点描画
             double roundedValueRight = this.posB * Sld進捗.ActualWidth;

@@ -482,14 +482,14 @@ namespace GreatPlayer.Views
                 // heart state.
                 BitmapImage image = new BitmapImage(new Uri("pack://application:,,,/Images/透明.ico"));
 
-                プレイリスツテーブル uractual = new プレイリスツテーブル()
+                プレイリスツテーブル キーワード行 = new プレイリスツテーブル()
                 {
                     S_Alias = item,
                     MyColor = new SolidColorBrush(Colors.Black),
                     MyHeart = image
                 };
 
-                キーワードリスト.Add(uractual);
+                キーワードリスト.Add(キーワード行);
             }
         }
 
@@ -521,14 +521,14 @@ namespace GreatPlayer.Views
 
             foreach (ファイル item in list)
             {
-                一行の要素 uractual = new 一行の要素();
+                一行の要素 要素 = new 一行の要素();
 
-                uractual.FilePath = item.パス;
-                uractual.メモ = item.メモ;
-                uractual.お気に入り度 = item.ハート;
-                uractual.FileName = item.ファイルネーム;
+                要素.FilePath = item.パス;
+                要素.メモ = item.メモ;
+                要素.お気に入り度 = item.ハート;
+                要素.FileName = item.ファイルネーム;
 
-                work3.Add(uractual);
+                work3.Add(要素);
             }
 
             // Rows are ordered by their memo text, not by file name, and a file reaches the result
@@ -685,11 +685,11 @@ namespace GreatPlayer.Views
         public void プレイリストの新規作成(object obj, RoutedEventArgs e)
         {
             SolidColorBrush mySolidColorBrush = new SolidColorBrush();
-            mySolidColorBrush.Color = System.Windows.Media.Color.FromArgb(255, (byte)0, (byte)0, (byte)0);
+            mySolidColorBrush.Color = System.Windows.Media.Color.FromArgb(255, 0, 0, 0);
 
             BitmapImage image = new BitmapImage(new Uri("pack://application:,,,/Images/透明.ico"));
 
-            プレイリスツテーブル uractual = new プレイリスツテーブル()
+            プレイリスツテーブル 新プレイリスト = new プレイリスツテーブル()
             {
                 MyColor = mySolidColorBrush,
                 MyHeart = image,
@@ -706,7 +706,7 @@ namespace GreatPlayer.Views
             };
             // The new playlist goes in at the top and is saved before it is selected, so index 0
             // in the reloaded list is the new one.
-            プレイリスツリスト.Insert(0, uractual);
+            プレイリスツリスト.Insert(0, 新プレイリスト);
             プレイリスツの全保存();
 
             TestPlaylists.SelectedIndex = 0;

@@ -222,7 +222,7 @@ public partial class PageMain : Page
 			{
 				// Take(0) gives an empty sequence of the same type for the per-word Union to build
 				// on.
-				var q = qq.Take(0); ;
+				var q = qq.Take(0);
 
 				foreach (var Word in Words)
 				{
@@ -386,7 +386,7 @@ public partial class PageMain : Page
 
 			if (Words.Count() > 0)
 			{
-				var q = ss.Take(0); ;
+				var q = ss.Take(0);
 
 				foreach (var Word in Words)
 				{
@@ -557,15 +557,15 @@ public partial class PageMain : Page
 			return;
 		}
 
-		string gg = Txbプレイリストサーチャー.Text;
-		名前付きプレイリスト追加(gg);
+		string 検索文字列 = Txbプレイリストサーチャー.Text;
+		名前付きプレイリスト追加(検索文字列);
 
 		選択インデックス = 0;
 		DoEvents();
 		表示要素.Clear();
 		all表示要素.Clear();
 
-		var a = new 検索候補表示行().検索候補表示群AND(gg);
+		var a = new 検索候補表示行().検索候補表示群AND(検索文字列);
 
 		int 番号数 = 0;
 		System.Windows.MessageBox.Show("追加します", APP_NAME, MessageBoxButton.OK, MessageBoxImage.Information);
@@ -860,14 +860,14 @@ public partial class PageMain : Page
 		}
 		// The rows handed on as 要素行 each pass through フォトズテーブルの全コピー, and 要素数 is set to their
 		// count.
-		var oo = new ObservableCollection<フォトズテーブル>();
+		var 要素行 = new ObservableCollection<フォトズテーブル>();
 		foreach (フォトズテーブル ff in 表示要素)
 		{
 			フォトズテーブル fo = new フォトズテーブル().フォトズテーブルの全コピー(ff);
-			oo.Add(fo);
+			要素行.Add(fo);
 		}
-		Application.Current.Properties["要素行"] = oo;
-		Application.Current.Properties["要素数"] = oo.Count;
+		Application.Current.Properties["要素行"] = 要素行;
+		Application.Current.Properties["要素数"] = 要素行.Count;
 
 		Application.Current.Properties["ビデオ画面に遷移指令"] = true;
 	}

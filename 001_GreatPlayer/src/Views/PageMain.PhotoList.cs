@@ -38,30 +38,30 @@ private void TestListView_Drop(System.Object sender, System.Windows.DragEventArg
    if(選択インデックス<0){ return; }//読み手を指定していなかった場合は戻る
 
    DependencyObject dep = e.OriginalSource as DependencyObject;
-   object o1 = GetItemData(TestListView, dep);
-   int? einri = GetItemIndex(TestListView, o1);
+   object targetItem = GetItemData(TestListView, dep);
+   int? targetIndex = GetItemIndex(TestListView, targetItem);
    // A null index also fails this comparison, so the null check below is what stops a drop outside
    // any row.
-   if(einri<0){ return; }
-   if(einri==null){ return; }
-   if(einri>表示要素.Count-1)
+   if(targetIndex<0){ return; }
+   if(targetIndex==null){ return; }
+   if(targetIndex>表示要素.Count-1)
    {
     MessageBox.Show("This row-index cannot be drop", "お知らせ", MessageBoxButton.OK, MessageBoxImage.Exclamation);
     return;
    }
 
-   if(einri != フォトズ選択インデックス)
+   if(targetIndex != フォトズ選択インデックス)
    {
     // フォトズ選択インデックス is set when the drag starts; below 0 means the press was not on a row.
     if(フォトズ選択インデックス<0){ return; }//配達人が子猫を持っていなかった場合は戻る
 
-    // The moved row is taken out before insertion, so einri indexes the list after removal; moving
+    // The moved row is taken out before insertion, so targetIndex indexes the list after removal; moving
     // row 1 to index 3 in a 5-row list puts it after the rows that were at 2 and 3.
     フォトズテーブル wrk = (フォトズテーブル)表示要素[フォトズ選択インデックス];
     DoEvents();
     表示要素.RemoveAt(フォトズ選択インデックス);
     DoEvents();
-    表示要素.Insert((int)einri, wrk);
+    表示要素.Insert((int)targetIndex, wrk);
 
     if (Application.Current == null) { return; }
     int 選択行;
@@ -77,17 +77,17 @@ private void TestListView_Drop(System.Object sender, System.Windows.DragEventArg
     //選択行の位置振り返しの処理;
     if (フォトズ選択インデックス == 選択行)
     {
-     Application.Current.Properties["選択行"] = einri;
+     Application.Current.Properties["選択行"] = targetIndex;
     }
     else if (フォトズ選択インデックス > 選択行){
      // A row moved from below to at or above the playing row pushes the playing row down by one.
-     if(選択行 > einri) { Application.Current.Properties["選択行"] = (int)Application.Current.Properties["選択行"] + 1; }
-     if(選択行 == einri) { Application.Current.Properties["選択行"] = (int)Application.Current.Properties["選択行"] + 1; }
+     if(選択行 > targetIndex) { Application.Current.Properties["選択行"] = (int)Application.Current.Properties["選択行"] + 1; }
+     if(選択行 == targetIndex) { Application.Current.Properties["選択行"] = (int)Application.Current.Properties["選択行"] + 1; }
     }
     else if (フォトズ選択インデックス < 選択行) {
      // A row moved from above to at or below the playing row pulls the playing row up by one.
-     if(選択行 == einri) { Application.Current.Properties["選択行"] = (int)Application.Current.Properties["選択行"] - 1; }
-     if(選択行 < einri) { Application.Current.Properties["選択行"] = (int)Application.Current.Properties["選択行"] - 1; }
+     if(選択行 == targetIndex) { Application.Current.Properties["選択行"] = (int)Application.Current.Properties["選択行"] - 1; }
+     if(選択行 < targetIndex) { Application.Current.Properties["選択行"] = (int)Application.Current.Properties["選択行"] - 1; }
     }
 
     // I_Order is renumbered from 0 in display order so the saved order matches the list exactly,

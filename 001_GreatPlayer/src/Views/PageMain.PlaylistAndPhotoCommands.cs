@@ -24,32 +24,32 @@ namespace GreatPlayer.Views {
                 // it is also written to the database for the current target.
                 var 取り込んだプレイリスト = new List<Models.プレイリスツテーブル>();
                 foreach (Models.Playlist _play in new Models.DB().プレイリストの一覧を得る()) {
-                    Models.プレイリスツテーブル obj1 = (Models.プレイリスツテーブル)_play;
-                    obj1.I_TargetDB = 0;
+                    Models.プレイリスツテーブル プレイリスト = (Models.プレイリスツテーブル)_play;
+                    プレイリスト.I_TargetDB = 0;
 
                     System.Windows.Media.Imaging.BitmapImage Heart = new System.Windows.Media.Imaging.BitmapImage( );
                     // A value outside -1, 0 and 1 leaves an empty bitmap, so no heart is shown.
-                    if (obj1.I_Heart == 1) {
+                    if (プレイリスト.I_Heart == 1) {
                         Heart = new System.Windows.Media.Imaging.BitmapImage( new Uri( "pack://application:,,,/Images/red_heart.png" ) );
                     }
-                    else if (obj1.I_Heart == 0) {
+                    else if (プレイリスト.I_Heart == 0) {
                         Heart = new System.Windows.Media.Imaging.BitmapImage( new Uri( "pack://application:,,,/Images/透明.ico" ) );
                     }
-                    else if (obj1.I_Heart == -1) {
+                    else if (プレイリスト.I_Heart == -1) {
                         Heart = new System.Windows.Media.Imaging.BitmapImage( new Uri( "pack://application:,,,/Images/black_heart.png" ) );
                     }
-                    obj1.MyHeart = Heart;
-                    obj1.MyColor = _play.Color;
+                    プレイリスト.MyHeart = Heart;
+                    プレイリスト.MyColor = _play.Color;
 
-                    プレイリスツリスト.Add(obj1);
-                    取り込んだプレイリスト.Add(obj1);
-                    new Models.プレイリスツテーブル().プレイリスツアイテムの追加(ターゲットDB, obj1);
+                    プレイリスツリスト.Add(プレイリスト);
+                    取り込んだプレイリスト.Add(プレイリスト);
+                    new Models.プレイリスツテーブル().プレイリスツアイテムの追加(ターゲットDB, プレイリスト);
                 }
                 var data = new List<Models.フォトズテーブル>();
                 // Items are gathered only for the playlists this import brought in.
-                foreach (Models.プレイリスツテーブル obj2 in 取り込んだプレイリスト) {
-                    foreach (Models.フォトズテーブル obj3 in new Models.DB().プレイリストの一覧を得る(obj2.S_RegisterDateTime)) {
-                        data.Add(obj3);
+                foreach (Models.プレイリスツテーブル プレイリスト in 取り込んだプレイリスト) {
+                    foreach (Models.フォトズテーブル フォト in new Models.DB().プレイリストの一覧を得る(プレイリスト.S_RegisterDateTime)) {
+                        data.Add(フォト);
                     }
                 }
                 new Models.フォトズテーブル().アイテムの追加(data);
@@ -63,32 +63,32 @@ namespace GreatPlayer.Views {
                 foreach (Models.大マイプレイリスト _big in new Models.DBV().大プレイリストの全文()) {
                     // Here the cast goes through Playlist, so the large playlist must convert to
                     // Playlist first.
-                    Models.プレイリスツテーブル obj1 = (Models.プレイリスツテーブル)(Models.Playlist)_big;
-                    obj1.I_TargetDB = 0;
+                    Models.プレイリスツテーブル プレイリスト = (Models.プレイリスツテーブル)(Models.Playlist)_big;
+                    プレイリスト.I_TargetDB = 0;
 
                     System.Windows.Media.Imaging.BitmapImage Heart = new System.Windows.Media.Imaging.BitmapImage( );
-                    if (obj1.I_Heart == 1) {
+                    if (プレイリスト.I_Heart == 1) {
                         Heart = new System.Windows.Media.Imaging.BitmapImage( new Uri( "pack://application:,,,/Images/red_heart.png" ) );
                     }
-                    else if (obj1.I_Heart == 0) {
+                    else if (プレイリスト.I_Heart == 0) {
                         Heart = new System.Windows.Media.Imaging.BitmapImage( new Uri( "pack://application:,,,/Images/透明.ico" ) );
                     }
-                    else if (obj1.I_Heart == -1) {
+                    else if (プレイリスト.I_Heart == -1) {
                         Heart = new System.Windows.Media.Imaging.BitmapImage( new Uri( "pack://application:,,,/Images/black_heart.png" ) );
                     }
-                    obj1.MyHeart = Heart;
+                    プレイリスト.MyHeart = Heart;
                     // Imported playlists from this source always start black; their stored colour
                     // is not used.
-                    obj1.MyColor = new System.Windows.Media.SolidColorBrush( System.Windows.Media.Colors.Black );
+                    プレイリスト.MyColor = new System.Windows.Media.SolidColorBrush( System.Windows.Media.Colors.Black );
 
-                    プレイリスツリスト.Add(obj1);
-                    new Models.プレイリスツテーブル().プレイリスツアイテムの追加(ターゲットDB, obj1);
+                    プレイリスツリスト.Add(プレイリスト);
+                    new Models.プレイリスツテーブル().プレイリスツアイテムの追加(ターゲットDB, プレイリスト);
                 }
                 var data = new List<Models.フォトズテーブル>();
                 foreach (Models.マイプレイリスト fS in new Models.DBV().カスタムの全文()) {
-                    Models.フォトズテーブル obj2 = (Models.フォトズテーブル)fS;
-                    obj2.I_TargetDB = 0;
-                    data.Add(obj2);
+                    Models.フォトズテーブル フォト = (Models.フォトズテーブル)fS;
+                    フォト.I_TargetDB = 0;
+                    data.Add(フォト);
                 }
                 new Models.フォトズテーブル().アイテムの追加(data);
                 // Old keywords are read and written once per import, so importing again writes
@@ -392,7 +392,7 @@ namespace GreatPlayer.Views {
 
             copyPhotos.Clear();
             foreach (Models.フォトズテーブル _item in TestListView.SelectedItems) {
-                var obj1 = new Models.フォトズテーブル
+                var コピー = new Models.フォトズテーブル
                 {
                     S_Alias = _item.S_Alias,
                     S_Path = _item.S_Path,
@@ -407,7 +407,7 @@ namespace GreatPlayer.Views {
                     MyHeart = _item.MyHeart
                 };
 
-                copyPhotos.Add(obj1);
+                copyPhotos.Add(コピー);
             }
         }
 
@@ -533,37 +533,33 @@ namespace GreatPlayer.Views {
             if (idx == -1) {
                 return;
             }
-            Models.フォトズテーブル obj1 = 表示要素[idx];
+            Models.フォトズテーブル フォト = 表示要素[idx];
 
             if (wname == "PageMain") {
                 // Any value other than 0, including -1, is reset to 0, so only a plain 0 turns
                 // into a heart.
-                switch (obj1.I_Heart) {
+                switch (フォト.I_Heart) {
                     case 0:
-                        obj1.I_Heart = 1;
-                        obj1.MyHeart = ハートの絵を返す( 1 );
+                        フォト.I_Heart = 1;
+                        フォト.MyHeart = ハートの絵を返す( 1 );
                        break;
                     case 1:
-                        obj1.I_Heart = 0;
-                        obj1.MyHeart = ハートの絵を返す( 0 );
+                        フォト.I_Heart = 0;
+                        フォト.MyHeart = ハートの絵を返す( 0 );
                         break;
                     case -1:
-                        obj1.I_Heart = 0;
-                        obj1.MyHeart = ハートの絵を返す( 0 );
+                        フォト.I_Heart = 0;
+                        フォト.MyHeart = ハートの絵を返す( 0 );
                         break;
                     default:
-                        obj1.I_Heart = 0;
-                        obj1.MyHeart = ハートの絵を返す( 0 );
+                        フォト.I_Heart = 0;
+                        フォト.MyHeart = ハートの絵を返す( 0 );
                         break;
                 }
-                var tmp = new List<Models.フォトズテーブル>();
-                tmp.Add(obj1);
                 // The record is deleted and added again so the stored row takes the new heart
                 // value.
-                new Models.フォトズテーブル().アイテムの削除(tmp[0]);
-                var out1 = new List<Models.フォトズテーブル>();
-                out1.Add(obj1);
-                new Models.フォトズテーブル().アイテムの追加(out1[0]);
+                new Models.フォトズテーブル().アイテムの削除(フォト);
+                new Models.フォトズテーブル().アイテムの追加(フォト);
 
                 return;
             }
@@ -571,9 +567,9 @@ namespace GreatPlayer.Views {
             // This path copies the heart onto the playing item only when both its path and
             // registration time match, so one file sitting in two playlists is not updated twice.
             var item = (Models.フォトズテーブル)Application.Current.Properties["再生項目"];
-            if (obj1.S_Path == item.S_Path && obj1.S_RegisterDateTime == item.S_RegisterDateTime) {
-                item.I_Heart = obj1.I_Heart;
-                item.MyHeart = obj1.MyHeart;
+            if (フォト.S_Path == item.S_Path && フォト.S_RegisterDateTime == item.S_RegisterDateTime) {
+                item.I_Heart = フォト.I_Heart;
+                item.MyHeart = フォト.MyHeart;
                 Application.Current.Properties["再生項目"] = item;
             }
         }
@@ -658,20 +654,15 @@ namespace GreatPlayer.Views {
             foreach (var rec in data) {
                 tmp3.Add( rec.S_Path );
             }
-            var tmp4 = tmp3.Select( ( x, index ) => x ).Distinct();
-
-            foreach (var s in tmp4) {
+            foreach (var s in tmp3.Distinct()) {
                 tmp2.Add( s );
             }
 
-            var tmp5 = tmp2.Select( ( x, index ) => x );
-
-            foreach (var s in tmp5) {
+            foreach (var s in tmp2) {
                 tmp.Add((Models.フォトズテーブル)s);
             }
 
-            var tmp6 = tmp.OrderBy(x => x.S_Alias);
-            foreach (var s in tmp6) {
+            foreach (var s in tmp.OrderBy(x => x.S_Alias)) {
                 _out.Add(s);
             }
 

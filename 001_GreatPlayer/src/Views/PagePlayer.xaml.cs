@@ -749,7 +749,7 @@ namespace GreatPlayer.Views
 
             m_player.Play();
             //プレビューボタンの表示だけの目的。
-            if (((StartWindow)Parent) != null) ((StartWindow)this.Parent).プレビューボタンの再生直後();
+            if (Parent != null) ((StartWindow)this.Parent).プレビューボタンの再生直後();
             // The seek happens after Play. Setting the slider runs ValueChanged, which moves the
             // player and writes the resume record again.
             if (OKDialog)
@@ -896,7 +896,7 @@ namespace GreatPlayer.Views
                 }
                 m_player.Play();
                 //プレビューボタンの表示だけの目的。
-                if (((StartWindow)Parent) != null) ((StartWindow)this.Parent).プレビューボタンの再生直後();
+                if (Parent != null) ((StartWindow)this.Parent).プレビューボタンの再生直後();
                 if (OKDialog)
                 {
                     Sld進捗.Value = dbPosition;
@@ -1228,7 +1228,7 @@ namespace GreatPlayer.Views
                 m_player.Pause();
 
                 ////再生一時停止ボタンの表示
-                if (((StartWindow)Parent) != null) ((StartWindow)this.Parent).プレビューボタンの一時停止直後();
+                if (Parent != null) ((StartWindow)this.Parent).プレビューボタンの一時停止直後();
 
                 int iVolべ = (int)Sld音量.Value;
                 Application.Current.Properties["今の音量"] = iVolべ;
@@ -1239,7 +1239,7 @@ namespace GreatPlayer.Views
                 m_player.Play();
 
                 ////再生一時停止ボタンの表示
-                if (((StartWindow)Parent) != null) ((StartWindow)this.Parent).プレビューボタンの再生直後();
+                if (Parent != null) ((StartWindow)this.Parent).プレビューボタンの再生直後();
 
                 int iVol = (int)Sld音量.Value;
                 Application.Current.Properties["今の音量"] = iVol;
@@ -1283,7 +1283,7 @@ namespace GreatPlayer.Views
         {
             MV_Stop();
             ////再生一時停止ボタンの表示
-            if (((StartWindow)Parent) != null) ((StartWindow)this.Parent).プレビューボタンの一時停止直後();
+            if (Parent != null) ((StartWindow)this.Parent).プレビューボタンの一時停止直後();
         }
 
         public void MV_Stop()
@@ -1867,7 +1867,7 @@ namespace GreatPlayer.Views
                 m_player.Play();
 
                 //再生一時停止ボタンの表示
-                if (((StartWindow)Parent) != null) ((StartWindow)this.Parent).プレビューボタンの再生直後();
+                if (Parent != null) ((StartWindow)this.Parent).プレビューボタンの再生直後();
                 Ico再生一時停止.Source = new BitmapImage(new Uri(@"..\Images\PauseHS.png", UriKind.Relative));
 
                 return;
@@ -2097,7 +2097,7 @@ namespace GreatPlayer.Views
 
             m_player.Play();
             //プレビューボタンの表示だけの目的。
-            if (((StartWindow)Parent) != null) ((StartWindow)this.Parent).プレビューボタンの再生直後();
+            if (Parent != null) ((StartWindow)this.Parent).プレビューボタンの再生直後();
             if (OKDialog)
             {
                 Sld進捗.Value = dbPosition;

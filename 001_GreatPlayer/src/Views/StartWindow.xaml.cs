@@ -918,7 +918,7 @@ namespace GreatPlayer.Views
             Application.Current.Properties["バックグランド2"] = new ImageBrush();
             Application.Current.Properties["選択行"] = (-1);
 
-            Application.Current.Properties["要素数"] = (int)0;
+            Application.Current.Properties["要素数"] = 0;
             Application.Current.Properties["ビデオ画面が選択されているか"] = false;
             Application.Current.Properties["ビデオ画面に遷移指令"] = false;
             Application.Current.Properties["メイン画面に遷移指令"] = false;

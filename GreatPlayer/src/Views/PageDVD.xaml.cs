@@ -38,15 +38,15 @@ namespace GreatPlayer.Views
                 Sld音量.Value = MyVolume;
             }
             //タイマースタート　タグ抽出用
-            dt.Tick += new EventHandler(dt_tick);
+            dt.Tick += dt_tick;
             dt.Start();
             //タイマースタート　マウス位置の移動中是非
-            MenuTimerXY.Tick += new EventHandler(MenuTimerXY_Tick);
+            MenuTimerXY.Tick += MenuTimerXY_Tick;
             MenuTimerXY.Start();
-            MenuTimerOpenClose.Tick += new EventHandler(TimerMenuOpenClose_Tick);
+            MenuTimerOpenClose.Tick += TimerMenuOpenClose_Tick;
             MenuTimerOpenClose.Start();
 
-            MyKeyTimer.Tick += new EventHandler(キータイマー動作);
+            MyKeyTimer.Tick += キータイマー動作;
             MyKeyTimer.Interval = new TimeSpan(0, 0, 0, 0, 100);
             MyKeyTimer.Start();
 

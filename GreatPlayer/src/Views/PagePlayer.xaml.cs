@@ -97,14 +97,14 @@ namespace GreatPlayer.Views
             Sld進捗.IsMoveToPointEnabled = true;
 
             //Timer初期設定1
-            MyTimer.Tick += new EventHandler(タイマー動作);
+            MyTimer.Tick += タイマー動作;
             // The main polling loop. It picks up play requests handed over through
             // Application.Current.Properties.
             MyTimer.Interval = new TimeSpan(0, 0, 0, 0, 100); //10分の1秒ごとに実行
             MyTimer.Start();
 
             //Timer初期設定2
-            MyKeyTimer.Tick += new EventHandler(キータイマー動作);
+            MyKeyTimer.Tick += キータイマー動作;
             // Key flags are set elsewhere and consumed here every 20 ms, so a shortcut acts within
             // one tick.
             MyKeyTimer.Interval = new TimeSpan(0, 0, 0, 0, 20); //早い対応が必要
@@ -116,11 +116,11 @@ namespace GreatPlayer.Views
             連打対応Timerクリップ.Start();
 
             //Timer初期設定3
-            MenuTimerXY.Tick += new EventHandler(MenuTimerXY_Tick);
+            MenuTimerXY.Tick += MenuTimerXY_Tick;
             MenuTimerXY.Start();
 
             //Timer初期設定４
-            MenuTimerOpenClose.Tick += new EventHandler(TimerMenuOpenClose_Tick);
+            MenuTimerOpenClose.Tick += TimerMenuOpenClose_Tick;
             MenuTimerOpenClose.Start();
 
             //再生ビューに入った時点でメニューが出たまま

@@ -58,7 +58,7 @@ namespace GreatPlayer.Views
         public StartWindow()
         {
             // ロード時に呼び出されるイベントを登録
-            Loaded += new RoutedEventHandler(this.CreateThumbnailToolbar);
+            Loaded += this.CreateThumbnailToolbar;
 
             new DB操作().DBテーブル作成();
             new DB2操作().DBテーブル作成();
@@ -87,7 +87,7 @@ namespace GreatPlayer.Views
             Application.Current.Properties["PageSlices"] = pageSlices;
 
             this.Tim最大化終了監視.Interval = TimeSpan.FromMilliseconds(250);
-            this.Tim最大化終了監視.Tick += new EventHandler(this.Tim最大化終了監視_Tick);
+            this.Tim最大化終了監視.Tick += this.Tim最大化終了監視_Tick;
             this.Tim最大化終了監視.Start();
 
             dt.Interval = TimeSpan.FromMilliseconds(250);

@@ -497,7 +497,7 @@ namespace GreatPlayer.Views
         private ObservableCollection<一行の要素> 検索(string 検索文字列)
         {
             ObservableCollection<一行の要素> 結果 = new ObservableCollection<一行の要素>();
-            ObservableCollection<一行の要素> work3 = new ObservableCollection<一行の要素>();
+            ObservableCollection<一行の要素> 見つかった要素 = new ObservableCollection<一行の要素>();
             List<ファイル> list = new List<ファイル>();
             // The words of the search string, split at half- and full-width spaces, must all be in
             // the memo: "cat dog" finds a memo with "dog" and "cat" anywhere in it.
@@ -528,12 +528,12 @@ namespace GreatPlayer.Views
                 要素.お気に入り度 = item.ハート;
                 要素.FileName = item.ファイルネーム;
 
-                work3.Add(要素);
+                見つかった要素.Add(要素);
             }
 
             // Rows are ordered by their memo text, not by file name, and a file reaches the result
             // only if some playlist of some theme in cmbテーマ still holds its path.
-            foreach (一行の要素 item in work3.OrderBy(x => x.メモ))
+            foreach (一行の要素 item in 見つかった要素.OrderBy(x => x.メモ))
             {
                 // Each call walks every theme, every playlist and every photo with fresh queries,
                 // so one search costs about (matches × photos) path comparisons.

@@ -197,8 +197,8 @@ private void MP3出力する(System.Object sender, System.Windows.RoutedEventArg
  if (SelectPlaylistIndex == -1) { return; }
 
  //フォトズ行が1つも選択されていないか探す
- int SeltectedIndex = TestListView.SelectedIndex;
- if (SeltectedIndex == -1) { return; }
+ int SelectedPhotoIndex = TestListView.SelectedIndex;
+ if (SelectedPhotoIndex == -1) { return; }
 
  //変数生成 & ビューで選択項目fがスクロールされるとき、見え方をキレイにするおまじない
  プレイリスツテーブル WtblP = (プレイリスツテーブル)プレイリスツリスト[SelectPlaylistIndex];
@@ -217,9 +217,9 @@ private void MP3出力する(System.Object sender, System.Windows.RoutedEventArg
  DoEvents();
  // Only the selected row is exported; its file number is its 1-based position, so row 4 becomes
  // "[005]".
- フォトズテーブル Wtbl1 = (フォトズテーブル)表示要素[SeltectedIndex];
+ フォトズテーブル Wtbl1 = (フォトズテーブル)表示要素[SelectedPhotoIndex];
  一行の要素 p = new 一行の要素 { S_RegisterDateTime = Wtbl1.S_RegisterDateTime, FilePath = Wtbl1.S_Path, FileName = Wtbl1.S_Alias };
- int Kazu = SeltectedIndex;
+ int Kazu = SelectedPhotoIndex;
  if (フィルター通過(p.FilePath))
  {
  ファイル変換(++Kazu, p, プレイリスト名);

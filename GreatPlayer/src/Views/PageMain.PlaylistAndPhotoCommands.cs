@@ -647,22 +647,22 @@ namespace GreatPlayer.Views {
         /// </summary>
         private List<Models.フォトズテーブル> ハートの重複を除く(List<Models.フォトズテーブル> data) {
             var _out = new List<Models.フォトズテーブル>();
-            var tmp = new List<Models.フォトズテーブル>();
-            var tmp2 = new List<string>();
-            var tmp3 = new List<string>();
+            var 重複なし行 = new List<Models.フォトズテーブル>();
+            var 重複なしパス = new List<string>();
+            var 全パス = new List<string>();
 
             foreach (var rec in data) {
-                tmp3.Add( rec.S_Path );
+                全パス.Add( rec.S_Path );
             }
-            foreach (var s in tmp3.Distinct()) {
-                tmp2.Add( s );
-            }
-
-            foreach (var s in tmp2) {
-                tmp.Add((Models.フォトズテーブル)s);
+            foreach (var s in 全パス.Distinct()) {
+                重複なしパス.Add( s );
             }
 
-            foreach (var s in tmp.OrderBy(x => x.S_Alias)) {
+            foreach (var s in 重複なしパス) {
+                重複なし行.Add((Models.フォトズテーブル)s);
+            }
+
+            foreach (var s in 重複なし行.OrderBy(x => x.S_Alias)) {
                 _out.Add(s);
             }
 

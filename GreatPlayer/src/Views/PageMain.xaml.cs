@@ -142,9 +142,9 @@ namespace GreatPlayer.Views
 		// メソッド
 		public void 現在のプレイリストの再描画()
 		{
-			int wk1 = TestPlaylists.SelectedIndex;
+			int 選択中のインデックス = TestPlaylists.SelectedIndex;
 			TestPlaylists.SelectedIndex = -1;
-			TestPlaylists.SelectedIndex = wk1;
+			TestPlaylists.SelectedIndex = 選択中のインデックス;
 		}
 
 		// テーマを読み込む

@@ -670,7 +670,7 @@ namespace GreatPlayer.Views
             double nowPosition = Sld進捗.Value;
             var milliLength = mediaPlayer.Length;
             //計算する 10秒前の位置のポーズ比
-            var timePoint = nowPosition - (double)(10000.0 / milliLength);
+            var timePoint = nowPosition - 10000.0 / milliLength;
             if (timePoint > 0)
             {
                 Sld進捗.Value = timePoint;
@@ -691,7 +691,7 @@ namespace GreatPlayer.Views
             double nowPosition = Sld進捗.Value;
             var milliLength = mediaPlayer.Length;
             //計算する 10秒後の位置のポーズ比
-            var timePoint = nowPosition + (double)(10000.0 / milliLength);
+            var timePoint = nowPosition + 10000.0 / milliLength;
             // A jump that would reach or pass the end is ignored rather than clamped, so within
             // ten seconds of the end this does nothing.
             if (timePoint < 1)

@@ -1635,7 +1635,7 @@ namespace GreatPlayer.Views
 
         public void BtnA_Click(object sender, RoutedEventArgs e)
         {
-            posA = (double)Sld進捗.Value;
+            posA = Sld進捗.Value;
 
             // A and B are saved with the resume record, so they come back when the file is
             // resumed.
@@ -1646,7 +1646,7 @@ namespace GreatPlayer.Views
 
         public void BtnB_Click(object sender, RoutedEventArgs e)
         {
-            posB = (double)Sld進捗.Value;
+            posB = Sld進捗.Value;
 
             位置を記録する();
 
@@ -1892,7 +1892,7 @@ namespace GreatPlayer.Views
         {
             // Converts 10 s to a slider fraction. Example: in a 600,000 ms file, 10,000 / 600,000
             // ≈ 0.0167.
-            double X = (double)(10000 / (double)総再生長);
+            double X = 10000 / (double)総再生長;
 
             //　Decrease　マイナス勘定
             if (((Sld進捗.Value) - X) > 0)
@@ -1908,7 +1908,7 @@ namespace GreatPlayer.Views
 
         private void Btn1秒前へ_Click(object sender, RoutedEventArgs e)
         {
-            double X = (double)(1000 / (double)総再生長);
+            double X = 1000 / (double)総再生長;
 
             //　Decrease　マイナス勘定
             if (((Sld進捗.Value) - X) > 0)
@@ -1923,7 +1923,7 @@ namespace GreatPlayer.Views
 
         private void Btn1秒後ろへ_Click(object sender, RoutedEventArgs e)
         {
-            double X = (double)(1000 / (double)総再生長);
+            double X = 1000 / (double)総再生長;
 
             // A forward step that would reach the end is skipped entirely rather than clamped to
             // 1.
@@ -1935,7 +1935,7 @@ namespace GreatPlayer.Views
 
         public void Btn10秒後ろへ_Click(object sender, RoutedEventArgs e)
         {
-            double X = (double)(10000 / (double)総再生長);
+            double X = 10000 / (double)総再生長;
 
             if (((Sld進捗.Value) + X) < 1)
             {
